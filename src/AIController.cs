@@ -195,7 +195,7 @@ public class AIController : MonoBehaviour
 
         ball.IsInteractive = true;
         gameManager.ShowTeamDisabledExceptGivenCat(null, kittens, false);
-        gameManager.hud.Thinking = false;
+        gameManager.OnAIMoveFinished();
     }
 
     private bool TouchesOtherKitten(Vector3 position, Kitten kitten) {
@@ -423,7 +423,7 @@ public class AIController : MonoBehaviour
 
         ball.IsInteractive = true;
         gameManager.ShowTeamDisabledExceptGivenCat(null, kittens, false);
-        gameManager.hud.Thinking = false;
+        gameManager.OnAIMoveFinished();
     }
 
     private void BringFarestCatCloser()
@@ -500,14 +500,14 @@ public class AIController : MonoBehaviour
 
         ball.IsInteractive = true;
         gameManager.ShowTeamDisabledExceptGivenCat(null, kittens, false);
-        gameManager.hud.Thinking = false;
+        gameManager.OnAIMoveFinished();
     }
 
     private void OnKittenUpdate(Kitten kitten)
     {
         kitten.UpdateModelPosDir();
         gameManager.Voronoi.Redraw();
-        if (gameManager.scoreLeftTeam > 0 || gameManager.scoreLeftTeam > 0)
+        if (gameManager.scoreLeftTeam > 0 || gameManager.scoreRightTeam > 0)
         {
             gameManager.Voronoi.IlegalFence(false);
             gameManager.Voronoi.DrawVoronoiRegion(kitten.SiteCoord, TeamSide.Right);
@@ -569,7 +569,7 @@ public class AIController : MonoBehaviour
 
         ball.IsInteractive = true;
         gameManager.ShowTeamDisabledExceptGivenCat(null, kittens, false);
-        gameManager.hud.Thinking = false;
+        gameManager.OnAIMoveFinished();
     }
 
     private void MakeSingleRandomMove()
@@ -585,7 +585,7 @@ public class AIController : MonoBehaviour
         yield return new WaitForSeconds(2.5f);
         ball.IsInteractive = true;
         gameManager.ShowTeamDisabledExceptGivenCat(null, kittens, false);
-        gameManager.hud.Thinking = false;
+        gameManager.OnAIMoveFinished();
     }
 
     private void NoMove()
@@ -600,7 +600,7 @@ public class AIController : MonoBehaviour
         yield return new WaitForSeconds(2.5f);
         ball.IsInteractive = true;
         gameManager.ShowTeamDisabledExceptGivenCat(null, kittens, false);
-        gameManager.hud.Thinking = false;
+        gameManager.OnAIMoveFinished();
     }
 
     private void MakeSingleRandomRotation()

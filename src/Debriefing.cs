@@ -269,7 +269,7 @@ public class Debriefing : AbstractScreen
     private void CheckDuplicateGemLogic(System.Action callback)
     {
         //If we are in SinglePlayer and won the game
-        if (ConfigManager.Instance.CurrentGameMode == GameType.SinglePlayer && GameWon)
+        if (ConfigManager.Instance.CurrentGameMode == GameMode.SinglePlayer && GameWon)
         {
             ShowChartboostRewardPopUp(callback);
         }

@@ -446,7 +446,7 @@ public class Kitten : MonoBehaviour {
     {
         transform.rotation = Quaternion.identity;
         // Left-side kittens start turned 180 degrees to face the other way.
-        if (team == TeamSide.LEFT)
+        if (team == TeamSide.Left)
         {
             transform.Rotate(0, 180, 0);
         }

@@ -95,12 +95,12 @@ public class KittenSelected : MonoBehaviour
         }
     }
 
-    public void Turn(bool state, bool tween = true)
+    public void Turn(bool state, bool ignoreAnimation = false)
     {
         platform.sprite = state? platformOn : platformOff;
-        // Selected kittens scale to 1.2 and others to 1, over 0.5 seconds unless tween is false.
+        // Selected kittens scale to 1.2 and others to 1, over 0.5 seconds unless ignoreAnimation is set.
         var scale = state?1.2f:1f;
-        if (tween)
+        if (!ignoreAnimation)
             this.transform.DOScale(scale, 0.5f);
         else
             this.transform.localScale = Vector3.one * scale;

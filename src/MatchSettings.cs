@@ -595,7 +595,7 @@ public class MatchSettings : AbstractScreen
         GenericPopUp gPopUp = ScreenManager.Push<GenericPopUp>();
 
         int gemsNeeded = UserProfile.Instance.GetSkinInfo(skinName).GemsNeeded;
-        gPopUp.SetPopUp(GPopUpYesCallback, GPopUpNoCallback, "[BuyConfirmation]", gemsNeeded);
+        gPopUp.SetPopUp(GPopUpYesCallback, GPopUpNoCallback, "[BuyConfirmation]", new object[] { gemsNeeded });
     }
 
     private void GPopUpNoCallback()

@@ -71,7 +71,7 @@ public class MyNetworkManager : NetworkManager
 		else
 		{
 			discovery.Initialize();
-			if (ConfigManager.Instance.CurrentLANGameMode == LANGameMode.Server)
+			if (ConfigManager.Instance.CurrentLANGameMode == LANGameMode.Host)
 			{
 				discovery.StartAsServer();
 				StartHost();

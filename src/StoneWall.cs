@@ -18,7 +18,7 @@ public class StoneWall : Power {
         powerPerSecond = (Fix64)UserProfile.Instance.GetPowerInfo(type).powerPerSecond;
         
         // Each side has its own wall object, found by name; if it is missing, Setup throws.
-        wall = GameObject.Find((t == TeamSide.LEFT? "StoneWallLeft" : "StoneWallRight"));
+        wall = GameObject.Find((t == TeamSide.Left? "StoneWallLeft" : "StoneWallRight"));
         wall.GetComponent<StoneWallAuxiliar>().Power = this;
         posIni = wall.transform.position;
         posEnd = posIni;

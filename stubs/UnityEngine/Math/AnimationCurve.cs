@@ -1,0 +1,90 @@
+// Stand-in for Unity's UnityEngine.AnimationCurve and Keyframe (engine not rebuilt): Hermite interpolation between keys,
+// clamped to the first and last key outside their times.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct Keyframe
+    {
+        public float time;
+        public float value;
+        public float inTangent;
+        public float outTangent;
+
+        public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
+
+        public Keyframe(float time, float value, float inTangent, float outTangent)
+        {
+            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
+        }
+    }
+
+    public class AnimationCurve
+    {
+        private readonly List<Keyframe> m_Keys = new List<Keyframe>();
+
+        public AnimationCurve() { }
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+
+        public Keyframe[] keys
+        {
+            get { return m_Keys.ToArray(); }
+            set
+            {
+                m_Keys.Clear();
+                if (value != null) m_Keys.AddRange(value);
+                m_Keys.Sort((p, q) => p.time.CompareTo(q.time));
+            }
+        }
+
+        public int length { get { return m_Keys.Count; } }
+        public Keyframe this[int index] { get { return m_Keys[index]; } }
+
+        /// <summary>Adds a key in time order; returns its index, or -1 when a key already has that time.</summary>
+        public int AddKey(Keyframe key)
+        {
+            int i = 0;
+            while (i < m_Keys.Count && m_Keys[i].time < key.time) i++;
+            if (i < m_Keys.Count && m_Keys[i].time == key.time) return -1;
+            m_Keys.Insert(i, key);
+            return i;
+        }
+
+        public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
+
+        public float Evaluate(float time)
+        {
+            int n = m_Keys.Count;
+            if (n == 0) return 0f;
+            if (n == 1 || time <= m_Keys[0].time) return m_Keys[0].value;
+            if (time >= m_Keys[n - 1].time) return m_Keys[n - 1].value;
+            int i = 1;
+            while (m_Keys[i].time < time) i++;
+            Keyframe k0 = m_Keys[i - 1], k1 = m_Keys[i];
+            float dt = k1.time - k0.time;
+            if (dt <= 0f) return k1.value;
+            // An infinite tangent makes a step that holds the earlier key's value.
+            if (float.IsInfinity(k0.outTangent) || float.IsInfinity(k1.inTangent)) return k0.value;
+            float t = (time - k0.time) / dt, t2 = t * t, t3 = t2 * t;
+            float h00 = 2f * t3 - 3f * t2 + 1f, h10 = t3 - 2f * t2 + t, h01 = -2f * t3 + 3f * t2, h11 = t3 - t2;
+            return h00 * k0.value + h10 * dt * k0.outTangent + h01 * k1.value + h11 * dt * k1.inTangent;
+        }
+
+        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
+        {
+            return new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
+        }
+
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            float tangent = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
+        }
+
+        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+        }
+    }
+}
