@@ -10,6 +10,8 @@ using UnityEngine.UI;
 using SmartLocalization.Editor;
 using ScreenLib;
 
+#pragma warning disable SYSLIB0050 // Unity's serializer reads the [Serializable]/[NonSerialized] flags
+
 /// <summary>Objects, UI controls and inspector values for the scene builders.</summary>
 public static class Kit
 {
@@ -25,11 +27,6 @@ public static class Kit
         if (parent != null) go.transform.SetParent(parent, false);
         go.transform.localPosition = position;
         return go;
-    }
-
-    public static T Add<T>(GameObject go) where T : Component
-    {
-        return go.AddComponent<T>();
     }
 
     public static T Child<T>(string name, Transform parent, Vector3 position = default(Vector3)) where T : Component
@@ -230,7 +227,6 @@ public static class Kit
         if (type.IsAbstract) return null;
         GameObject go = owner.transform is RectTransform ? Ui(name, owner.transform, 0, 0, 100, 100).gameObject : Go(name, owner.transform);
         if (type == typeof(GameObject)) return go;
-        if (typeof(Transform).IsAssignableFrom(type)) return go.AddComponent(type);
         return go.AddComponent(type);
     }
 }

@@ -16,7 +16,7 @@ public static class MenuScenes
         Transform canvas = Kit.Canvas("LoadingCanvas", false);
         var loading = Kit.Screen<LoadingScreen>(canvas);
         loading.m_SplashCanvasGroup = Kit.Ui<CanvasGroup>("Splash", loading.transform, 0, 0, Kit.CanvasWidth, Kit.CanvasHeight);
-        Kit.Img("Background", loading.transform, 0, 0, Kit.CanvasWidth, Kit.CanvasHeight).raycastTarget = false;
+        Backdrop("Background", loading.transform);
         loading.m_KittenAnimator = Kit.Ui<Animator>("Kitten", loading.transform, 0, 0, 300, 300);
         Kit.Txt("Text", loading.transform, "[Loading]", 0, -300);
         Kit.AutoFill("Boot");
@@ -42,7 +42,7 @@ public static class MenuScenes
     {
         var menu = Kit.Screen<MainMenu>(canvas);
         Transform m = menu.transform;
-        Kit.Img("Background", m, 0, 0, Kit.CanvasWidth, Kit.CanvasHeight).raycastTarget = false;
+        Backdrop("Background", m);
         RectTransform logo = Kit.Ui("Logo", m, 0, 550, 800, 400);
         Kit.Set(menu, "logo", logo);
         Kit.Set(menu, "titleLogo", Kit.Img("TitleLogo", logo, 0, 0, 800, 300).rectTransform);
@@ -84,12 +84,11 @@ public static class MenuScenes
     {
         var ms = Kit.Screen<MatchSettings>(canvas);
         Transform m = ms.transform;
-        Kit.Img("Background", m, 0, 0, Kit.CanvasWidth, Kit.CanvasHeight).raycastTarget = false;
+        Backdrop("Background", m);
         Kit.Txt("Title", m, "[MatchSettings]", 0, 880);
         Kit.Set(ms, "gemsCount", Kit.Txt("Gems", m, "0", 420, 880, 200, 80));
-        Kit.Set(ms, "backgroundPlanets", new[] { Kit.Img("Planets", m, 0, 0, Kit.CanvasWidth, Kit.CanvasHeight).gameObject });
-        Kit.Set(ms, "backgroundRays", new[] { Kit.Img("Rays", m, 0, 0, Kit.CanvasWidth, Kit.CanvasHeight).gameObject });
-        foreach (Transform bg in m) bg.GetComponent<Image>().raycastTarget = false;
+        Kit.Set(ms, "backgroundPlanets", new[] { Backdrop("Planets", m) });
+        Kit.Set(ms, "backgroundRays", new[] { Backdrop("Rays", m) });
 
         Kit.Set(ms, "youLabel", Label("YouLabel", m, "[You]", -270, 720));
         Kit.Set(ms, "cpuLabel", Label("CpuLabel", m, "[CPU]", 270, 720));
@@ -144,6 +143,14 @@ public static class MenuScenes
 
         Text infoText = Kit.Txt("InfoText", m, "[SearchingForNewBreeds]", 0, 0, 800, 100);
         Kit.Set(ms, "infoText", infoText);
+    }
+
+    /// <summary>A full-screen picture that takes no pointer.</summary>
+    public static GameObject Backdrop(string name, Transform parent)
+    {
+        Image image = Kit.Img(name, parent, 0, 0, Kit.CanvasWidth, Kit.CanvasHeight);
+        image.raycastTarget = false;
+        return image.gameObject;
     }
 
     static LocalizedText Label(string name, Transform parent, string key, float x, float y)
@@ -203,10 +210,12 @@ public static class MenuScenes
         var thumb = go.AddComponent<KittenThumbnail>();
         Transform t = go.transform;
         Kit.Set(thumb, "kitten", Kit.Img("Kitten", t, 0, 10, 200, 200));
-        Kit.Set(thumb, "lockImage", Kit.Img("Lock", t, 0, 0, 230, 230).gameObject);
-        Kit.Set(thumb, "gemsImage", Kit.Img("Gems", t, -60, -90, 60, 60).gameObject);
-        Kit.Set(thumb, "candadoImage", Kit.Img("Padlock", t, 0, 0, 80, 80).gameObject);
-        Kit.Set(thumb, "gemCost", Kit.Txt("Cost", t, "", 30, -90, 120, 60));
+        // The lock overlay holds the price: gems and their count, or the padlock of a skin shared on Facebook.
+        Image lockImage = Kit.Img("Lock", t, 0, 0, 230, 230);
+        Kit.Set(thumb, "lockImage", lockImage.gameObject);
+        Kit.Set(thumb, "gemsImage", Kit.Img("Gems", lockImage.transform, -60, -90, 60, 60).gameObject);
+        Kit.Set(thumb, "candadoImage", Kit.Img("Padlock", lockImage.transform, 0, 0, 80, 80).gameObject);
+        Kit.Set(thumb, "gemCost", Kit.Txt("Cost", lockImage.transform, "", 30, -90, 120, 60));
         Kit.Set(thumb, "uiGrayscaleMaterial", new Material("UIGrayscale"));
         Kit.Set(thumb, "settings", ms);
         var clicked = new ThumbnailClicked();
@@ -282,7 +291,7 @@ public static class MenuScenes
     {
         var o = Kit.Screen<Options>(canvas);
         Transform t = o.transform;
-        Kit.Img("Background", t, 0, 0, Kit.CanvasWidth, Kit.CanvasHeight).raycastTarget = false;
+        Backdrop("Background", t);
         RectTransform content = Kit.Ui("Content", t, 0, 0, 900, 1400);
         Kit.Set(o, "m_Content", content);
         Kit.Txt("Title", content, "[Options]", 0, 600);
@@ -321,7 +330,7 @@ public static class MenuScenes
     {
         var c = Kit.Screen<Credits>(canvas);
         Transform t = c.transform;
-        Kit.Img("Background", t, 0, 0, Kit.CanvasWidth, Kit.CanvasHeight).raycastTarget = false;
+        Backdrop("Background", t);
         RectTransform content = Kit.Ui("Content", t, 0, 0, 900, 3000);
         Kit.Txt("Title", content, "[Credits]", 0, 700);
         Kit.Txt("Text", content, "[CreditsText]", 0, 400, 900, 400);
@@ -368,7 +377,7 @@ public static class MenuScenes
         Transform canvas = Kit.Canvas("Canvas", true);
         var shop = Kit.Screen<Shop>(canvas);
         Transform t = shop.transform;
-        Kit.Img("Background", t, 0, 0, Kit.CanvasWidth, Kit.CanvasHeight).raycastTarget = false;
+        Backdrop("Background", t);
         Kit.Txt("Title", t, "[Shop]", 0, 860);
         string[][] products =
         {

@@ -4,15 +4,15 @@ using UnityEngine;
 /// Datos de una skin del catálogo (Resources/Data/Skins). Una SkinInfo vacía (sin nombre) es la que
 /// se devuelve para un nombre desconocido; su Thumbnail es null.
 /// </summary>
-public class SkinInfo {
+public struct SkinInfo {
     public string Name;
-    public PowerType Power = PowerType.NonPower;
+    public PowerType Power;
     // Escenario del poder (uno de los FIELDS de Game); vacío en las skins normales.
-    public string Planet = string.Empty;
-    public Color MaterialColor = Color.white;
-    public Color RimColor = Color.white;
+    public string Planet;
+    public Color MaterialColor;
+    public Color RimColor;
     public float RimPower;
-    public UnlockMode UnlockMode = UnlockMode.Free;
+    public UnlockMode UnlockMode;
     public int GemsNeeded;
     public int MatchesNeeded;
 

@@ -10,6 +10,7 @@
 //   Engine.BuildAsset(Func<GameObject>)  builds a prefab tree outside any scene (no messages, not found by Find*).
 //   Engine.AllObjects              every live GameObject (loaded scenes and DontDestroyOnLoad) in creation order.
 //   Engine.IsInFrame               true while Frame() runs.
+//   Engine.SetExecutionOrder(Type, int)  the project's Script Execution Order: lower orders get their messages first.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -186,6 +187,20 @@ namespace UnityEngine
             return s_BuildScene ?? SceneManager.ActiveSceneData();
         }
 
+        private static readonly Dictionary<Type, int> s_ExecutionOrder = new Dictionary<Type, int>();
+
+        // The project's Script Execution Order settings (kept by Unity outside the scripts): the host sets them.
+        public static void SetExecutionOrder(Type type, int order)
+        {
+            s_ExecutionOrder[type] = order;
+        }
+
+        private static int ExecutionOrder(MonoBehaviour mb)
+        {
+            int order;
+            return s_ExecutionOrder.TryGetValue(mb.GetType(), out order) ? order : 0;
+        }
+
         internal static void AttachComponent(GameObject go, Component c)
         {
             c.m_GameObject = go;
@@ -193,7 +208,13 @@ namespace UnityEngine
             var t = c as Transform;
             if (t != null) go.m_Transform = t;
             var mb = c as MonoBehaviour;
-            if (mb != null) s_Behaviours.Add(mb);
+            if (mb != null)
+            {
+                // Unity's Script Execution Order: lower orders update first; equal orders keep creation order.
+                int i = s_Behaviours.Count;
+                while (i > 0 && ExecutionOrder(s_Behaviours[i - 1]) > ExecutionOrder(mb)) i--;
+                s_Behaviours.Insert(i, mb);
+            }
             var col = c as Collider;
             if (col != null) s_Colliders.Add(col);
         }
