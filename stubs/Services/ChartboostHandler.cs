@@ -5,8 +5,8 @@ using UnityEngine;
 
 public static class ChartboostHandler
 {
-    public const string CosmicKittens_AfterLoseMatch = "CosmicKittens_AfterLoseMatch";
-    public const string CosmicKittens_AfterWinMatch = "CosmicKittens_AfterWinMatch";
+    public const string CosmicKittens_AfterLoseMatch = "AfterLoseMatch";
+    public const string CosmicKittens_AfterWinMatch = "AfterWinMatch";
 
     /// <summary>Would show an interstitial ad at location: none is available.</summary>
     public static void ShowAd(string location)
