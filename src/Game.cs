@@ -675,7 +675,7 @@ public class Game : MonoBehaviour {
         SetField();
         SkinInfo  skin  = ConfigManager.Instance.RightTeamSkin;
         SkinInfo skinRandom = UserProfile.Instance.GetRandomSkinInfo(skin.Name, true, skin.Power != PowerType.NonPower);
-        SetKittensSkin(TeamSide.Right, skinRandom.Name);
+        RightPlayer.SelectedSkinName = skinRandom.Name;
         Reset();
     }
 
@@ -1409,7 +1409,6 @@ public class Game : MonoBehaviour {
 
         } else {
             SetPhase(GamePhase.Setup);
-            Cam.SetAerialCamera(true, SetMovePhaseOn, false, 2f);
         }
         lastScoreTeam = goalTeam == TeamSide.Left ? TeamSide.Right : TeamSide.Left;
     }
@@ -1418,8 +1417,8 @@ public class Game : MonoBehaviour {
         if (ScreenManager.CurrentActive() != null && ScreenManager.CurrentActive().GetType() == typeof(GoalCelebration)) {
             ScreenManager.Pop();
         }
-        SetPhase(simulationStateBeforePausing ? GamePhase.MoveRestricted : GamePhase.Move);
         ball.IsInteractive = true;
+        SetPhase(simulationStateBeforePausing ? GamePhase.MoveRestricted : GamePhase.Move);
         ball.TurnClickable(true);
 
         foreach (Kitten kitty in poolKittens) {
