@@ -8,7 +8,6 @@ namespace FixMath.NET
     {
         private const int FractionalBits = 32;
         private const long OneRaw = 1L << FractionalBits;
-        private const long PiRaw = 13493037705L;               // round(pi * 2^32)
         private const long HalfPiQ62 = 7244019458077122842L;   // floor(pi / 2 * 2^62)
         private const long OneQ62 = 1L << 62;
 
@@ -22,17 +21,13 @@ namespace FixMath.NET
         public static readonly Fix64 One = new Fix64(OneRaw);
         public static readonly Fix64 MaxValue = new Fix64(long.MaxValue);
         public static readonly Fix64 MinValue = new Fix64(long.MinValue);
-        public static readonly Fix64 Pi = new Fix64(PiRaw);
 
         public static Fix64 FromRaw(long rawValue) { return new Fix64(rawValue); }
 
         // ---- conversions (the only place where floating point is involved) ----
         public static explicit operator Fix64(int value) { return new Fix64((long)value << FractionalBits); }
-        public static explicit operator Fix64(long value) { return new Fix64(Saturate((Int128)value << FractionalBits)); }
         public static explicit operator Fix64(float value) { return FromDouble(value); }
         public static explicit operator Fix64(double value) { return FromDouble(value); }
-        public static explicit operator int(Fix64 value) { return (int)(value.raw >> FractionalBits); }
-        public static explicit operator long(Fix64 value) { return value.raw >> FractionalBits; }
         public static explicit operator float(Fix64 value) { return (float)value.raw / OneRaw; }
         public static explicit operator double(Fix64 value) { return (double)value.raw / OneRaw; }
 
@@ -87,12 +82,6 @@ namespace FixMath.NET
             return new Fix64(Saturate(q));
         }
 
-        public static Fix64 operator %(Fix64 a, Fix64 b)
-        {
-            if (b.raw == 0) throw new DivideByZeroException();
-            return new Fix64(a.raw == long.MinValue && b.raw == -1 ? 0 : a.raw % b.raw);
-        }
-
         public static Fix64 operator -(Fix64 a)
         {
             return new Fix64(a.raw == long.MinValue ? long.MaxValue : -a.raw);
@@ -121,11 +110,6 @@ namespace FixMath.NET
         {
             if (value.raw == long.MinValue) return MaxValue;
             return new Fix64(value.raw < 0 ? -value.raw : value.raw);
-        }
-
-        public static int Sign(Fix64 value)
-        {
-            return value.raw < 0 ? -1 : (value.raw > 0 ? 1 : 0);
         }
 
         /// <summary>Square root, rounded to the nearest representable value.</summary>

@@ -14,24 +14,20 @@ namespace UnityEngine.Networking
     }
 
     [AttributeUsage(AttributeTargets.Method)]
-    public class CommandAttribute : Attribute { public int channel; }
+    public class CommandAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Method)]
-    public class ClientRpcAttribute : Attribute { public int channel; }
+    public class ClientRpcAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Method)]
-    public class TargetRpcAttribute : Attribute { public int channel; }
+    public class TargetRpcAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Method)]
     public class ServerAttribute : Attribute { }
 
-    [AttributeUsage(AttributeTargets.Method)]
-    public class ClientAttribute : Attribute { }
-
     [AttributeUsage(AttributeTargets.Class)]
     public class NetworkSettingsAttribute : Attribute
     {
-        public int channel;
         public float sendInterval = 0.1f;
     }
 
@@ -63,9 +59,7 @@ namespace UnityEngine.Networking
         internal object[] m_SyncValues;
 
         public bool isServer { get { return m_IsServer; } }
-        public bool isClient { get { return m_IsClient; } }
         public bool isLocalPlayer { get { return m_IsLocalPlayer; } }
-        public bool hasAuthority { get { return m_HasAuthority; } }
         /// <summary>On the server, the connection of the client that owns this player object.</summary>
         public NetworkConnection connectionToClient { get { return m_ConnectionToClient; } }
 

@@ -6,7 +6,6 @@ namespace UnityEngine.Networking
     public class NetworkDiscovery : MonoBehaviour
     {
         public int broadcastPort = 47777;
-        public string broadcastData = "HELLO";
 
         bool initialized;
 

@@ -159,7 +159,6 @@ namespace UnityEngine.Networking
         public static bool active { get { return NetworkState.clientActive; } }
 
         public NetworkConnection connection { get; internal set; }
-        public bool isConnected { get { return connection != null; } }
     }
 
     public class NetworkManager : MonoBehaviour
@@ -171,8 +170,6 @@ namespace UnityEngine.Networking
         [NonSerialized] public NetworkClient client;
         [NonSerialized] public List<MatchInfoSnapshot> matches;
         [NonSerialized] public MatchInfo matchInfo;
-
-        public static NetworkManager singleton { get { return NetworkState.singleton; } }
 
         // Private as in Unity: a subclass defining Awake calls it by reflection (MyNetworkManager does).
         private void Awake()

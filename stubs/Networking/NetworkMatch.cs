@@ -19,15 +19,12 @@ namespace UnityEngine.Networking.Match
     {
         public NetworkID networkId { get; internal set; } = NetworkID.Invalid;
         public NodeID nodeId { get; internal set; } = NodeID.Invalid;
-        public string address { get; internal set; }
-        public int port { get; internal set; }
     }
 
     /// <summary>One entry of a match list.</summary>
     public class MatchInfoSnapshot
     {
         public NetworkID networkId { get; internal set; } = NetworkID.Invalid;
-        public string name { get; internal set; }
         public int maxSize { get; internal set; }
         public int currentSize { get; internal set; }
     }

@@ -14,24 +14,19 @@ namespace UnityEngine.Purchasing.Extension
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable, NonConsumable }
     public enum PurchaseProcessingResult { Complete, Pending }
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid,
-        UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown
+        ExistingPurchasePending = 1, ProductUnavailable = 2,
+        PaymentDeclined = 5
     }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum InitializationFailureReason { NoProductsAvailable = 1 }
 
     /// <summary>Store-specific product identifiers (the stand-in store uses the general id).</summary>
     public class IDs : IEnumerable<KeyValuePair<string, string>>
     {
         readonly Dictionary<string, string> ids = new Dictionary<string, string>();
-
-        public void Add(string id, params string[] stores)
-        {
-            foreach (string store in stores) ids[store] = id;
-        }
 
         public IEnumerator<KeyValuePair<string, string>> GetEnumerator() { return ids.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
@@ -65,7 +60,6 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; private set; }
         public ProductMetadata metadata { get; private set; }
         public bool availableToPurchase { get; internal set; }
-        public bool hasReceipt { get { return receipt != null; } }
         public string receipt { get; internal set; }
         public string transactionID { get; internal set; }
 
@@ -84,16 +78,10 @@ namespace UnityEngine.Purchasing
         internal ProductCollection(Product[] products) { this.products = products; }
 
         public Product[] all { get { return products; } }
-        public HashSet<Product> set { get { return new HashSet<Product>(products); } }
 
         public Product WithID(string id)
         {
             return products.FirstOrDefault(p => p.definition.id == id);
-        }
-
-        public Product WithStoreSpecificID(string id)
-        {
-            return products.FirstOrDefault(p => p.definition.storeSpecificId == id);
         }
     }
 
@@ -142,8 +130,6 @@ namespace UnityEngine.Purchasing
     public class ConfigurationBuilder
     {
         readonly List<ProductDefinition> definitions = new List<ProductDefinition>();
-
-        public HashSet<ProductDefinition> products { get { return new HashSet<ProductDefinition>(definitions); } }
 
         public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest)
         {

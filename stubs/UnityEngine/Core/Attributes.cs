@@ -38,25 +38,16 @@ namespace UnityEngine
     {
         public Type m_Type0, m_Type1, m_Type2;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3;
-        }
     }
 
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
-    public enum Space { World = 0, Self = 1 }
+    public enum Space { Self = 1 }
 }
 
 namespace UnityEngine.Serialization
 {
+    // Kept for Ball.cs's `using UnityEngine.Serialization;` (the namespace must hold a type); the game sets no [FormerlySerializedAs].
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class FormerlySerializedAsAttribute : Attribute
-    {
-        private readonly string m_OldName;
-        public FormerlySerializedAsAttribute(string oldName) { m_OldName = oldName; }
-        public string oldName { get { return m_OldName; } }
-    }
+    public class FormerlySerializedAsAttribute : Attribute { }
 }

@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine.Component, Behaviour and MonoBehaviour (engine not rebuilt).
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -21,28 +20,15 @@ namespace UnityEngine
             if (m_GameObject != null) m_GameObject.m_Name = value; else m_Name = value;
         }
 
-        public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
-
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
-        public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) { return m_GameObject.GetComponentInChildren(type, includeInactive); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_GameObject.GetComponentsInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public Component GetComponentInParent(Type type) { return m_GameObject.GetComponentInParent(type); }
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
         public T[] GetComponentsInParent<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             m_GameObject.SendMessage(methodName, value, options);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            m_GameObject.SendMessage(methodName, null, options);
         }
     }
 
@@ -100,11 +86,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine)
         {
             if (routine != null) Engine.StopCoroutine(routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this);
         }
 
         public static void print(object message)

@@ -4,7 +4,6 @@
 // Host hooks (public):
 //   Engine.Reset()                 drops every object, scene, coroutine and the clock (registered scene builders stay), then raises OnReset.
 //   Engine.Frame()                 runs one frame of 1/60 s.
-//   Engine.Run(float seconds)      runs round(seconds * 60) frames.
 //   event Action Engine.OnFrame    raised once a frame after Update and coroutines, before LateUpdate.
 //   event Action Engine.OnReset    raised by Reset after clearing, so other parts clear their static state.
 //   Engine.BuildAsset(Func<GameObject>)  builds a prefab tree outside any scene (no messages, not found by Find*).
@@ -70,12 +69,6 @@ namespace UnityEngine
             s_AssetDepth = 0;
             SceneManager.ResetState();
             if (OnReset != null) OnReset();
-        }
-
-        public static void Run(float seconds)
-        {
-            int frames = (int)Math.Round(seconds / FrameDelta);
-            for (int i = 0; i < frames; i++) Frame();
         }
 
         public static GameObject BuildAsset(Func<GameObject> build)
@@ -450,7 +443,6 @@ namespace UnityEngine
         public static float deltaTime { get { return Engine.s_InFixed ? Engine.FixedDelta : (float)Engine.FrameDelta; } }
         public static float fixedDeltaTime { get { return Engine.FixedDelta; } }
         public static float unscaledDeltaTime { get { return (float)Engine.FrameDelta; } }
-        public static float unscaledTime { get { return (float)Engine.s_Time; } }
         public static float realtimeSinceStartup { get { return (float)Engine.s_Time; } }
         public static int frameCount { get { return Engine.s_FrameCount; } }
     }

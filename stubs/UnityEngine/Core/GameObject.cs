@@ -42,8 +42,6 @@ namespace UnityEngine
 
         public int layer { get { return m_Layer; } set { m_Layer = value; } }
 
-        public bool CompareTag(string tag) { return m_Tag == tag; }
-
         public bool activeSelf { get { return m_ActiveSelf; } }
 
         public bool activeInHierarchy
@@ -63,8 +61,6 @@ namespace UnityEngine
             m_ActiveSelf = value;
             Engine.ReconcileTree(this);
         }
-
-        public Scene scene { get { return new Scene(Engine.SceneOf(this)); } }
 
         // ---- components ----
 
@@ -224,11 +220,6 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
         // ---- finding ----
 
         /// <summary>The first active object so named; a name with '/' is a path of names down the hierarchy.</summary>
@@ -259,12 +250,6 @@ namespace UnityEngine
             foreach (GameObject go in Engine.LiveObjects())
                 if (go.m_Tag == tag && go.activeInHierarchy) list.Add(go);
             return list.ToArray();
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
         }
     }
 }

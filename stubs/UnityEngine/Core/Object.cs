@@ -59,44 +59,14 @@ namespace UnityEngine
             return copy;
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Engine.Instantiate(original, null, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Engine.Instantiate(original, parent, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Engine.Instantiate(original, null, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Engine.Instantiate(original, parent, true, position, rotation);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Engine.Instantiate(original, null, false, Vector3.zero, Quaternion.identity);
         }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Engine.Instantiate(original, parent, false, Vector3.zero, Quaternion.identity);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Engine.Instantiate(original, null, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Engine.Instantiate(original, parent, true, position, rotation);
         }
 
         /// <summary>Components (or GameObjects) of the type, interface types included, on active objects of every

@@ -62,7 +62,6 @@ namespace UnityEngine
         [SerializeField] private Vector3 m_Center = Vector3.zero;
         [SerializeField] private Vector3 m_Size = Vector3.one;
 
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
         public Vector3 size { get { return m_Size; } set { m_Size = value; } }
 
         internal override Shape GetShape() { return Box(m_Center, m_Size); }
@@ -73,7 +72,6 @@ namespace UnityEngine
         [SerializeField] private Vector3 m_Center = Vector3.zero;
         [SerializeField] private float m_Radius = 0.5f;
 
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
         public float radius { get { return m_Radius; } set { m_Radius = value; } }
 
         internal override Shape GetShape()
@@ -105,35 +103,11 @@ namespace UnityEngine
             return names;
         }
 
-        private int m_Mask;
-
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
-
-        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-
-        public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
-
         public static int NameToLayer(string layerName)
         {
             for (int i = 0; i < s_Names.Length; i++)
                 if (s_Names[i] != null && s_Names[i] == layerName) return i;
             return -1;
-        }
-
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < 32 ? s_Names[layer] ?? "" : "";
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames)
-            {
-                int layer = NameToLayer(n);
-                if (layer >= 0) mask |= 1 << layer;
-            }
-            return mask;
         }
     }
 

@@ -29,8 +29,6 @@ namespace UnityEngine.SceneManagement
 
         public bool isLoaded { get { return m_Data != null && m_Data.loaded; } }
 
-        public bool IsValid() { return m_Data != null; }
-
         public GameObject[] GetRootGameObjects()
         {
             var roots = new List<GameObject>();

@@ -69,8 +69,6 @@ namespace UnityEngine
             }
         }
 
-        public int childCount { get { return m_Children.Count; } }
-
         public Transform GetChild(int index) { return m_Children[index]; }
 
         public void SetAsLastSibling()
@@ -177,8 +175,6 @@ namespace UnityEngine
             position = point + q * (position - point);
             rotation = q * rotation;
         }
-
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 
         public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
 

@@ -12,7 +12,6 @@ namespace UnityEngine
 
         public Vector3 center { get { return m_Center; } set { m_Center = value; } }
         public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
-        public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
         public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
         public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
 
@@ -21,17 +20,6 @@ namespace UnityEngine
             m_Extents = (max - min) * 0.5f;
             m_Center = min + m_Extents;
         }
-
-        public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
-
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.m_Center - bounds.m_Extents);
-            Encapsulate(bounds.m_Center + bounds.m_Extents);
-        }
-
-        public void Expand(float amount) { m_Extents += new Vector3(amount, amount, amount) * 0.5f; }
-        public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
 
         /// <summary>True when the boxes overlap or touch.</summary>
         public bool Intersects(Bounds bounds)
@@ -53,11 +41,6 @@ namespace UnityEngine
             Vector3 a = min, b = max;
             return new Vector3(Mathf.Clamp(point.x, a.x, b.x), Mathf.Clamp(point.y, a.y, b.y), Mathf.Clamp(point.z, a.z, b.z));
         }
-
-        public float SqrDistance(Vector3 point) { return (ClosestPoint(point) - point).sqrMagnitude; }
-
-        public static bool operator ==(Bounds lhs, Bounds rhs) { return lhs.m_Center == rhs.m_Center && lhs.m_Extents == rhs.m_Extents; }
-        public static bool operator !=(Bounds lhs, Bounds rhs) { return !(lhs == rhs); }
 
         public bool Equals(Bounds other) { return m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents); }
         public override bool Equals(object other) { return other is Bounds && Equals((Bounds)other); }

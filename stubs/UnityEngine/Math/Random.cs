@@ -46,24 +46,5 @@ namespace UnityEngine
                 return new Vector3((float)(r * Math.Cos(angle)), (float)(r * Math.Sin(angle)), (float)z);
             }
         }
-
-        /// <summary>A point spread evenly inside the sphere of radius 1.</summary>
-        public static Vector3 insideUnitSphere
-        {
-            get { return onUnitSphere * (float)Math.Pow(s_Generator.NextDouble(), 1.0 / 3.0); }
-        }
-
-        /// <summary>A rotation spread evenly over all rotations.</summary>
-        public static Quaternion rotation
-        {
-            get
-            {
-                double u1 = s_Generator.NextDouble(), u2 = s_Generator.NextDouble() * 2.0 * Math.PI, u3 = s_Generator.NextDouble() * 2.0 * Math.PI;
-                double a = Math.Sqrt(1.0 - u1), b = Math.Sqrt(u1);
-                return new Quaternion((float)(a * Math.Sin(u2)), (float)(a * Math.Cos(u2)), (float)(b * Math.Sin(u3)), (float)(b * Math.Cos(u3)));
-            }
-        }
-
-        public static Quaternion rotationUniform { get { return rotation; } }
     }
 }

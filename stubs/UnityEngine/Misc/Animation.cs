@@ -67,9 +67,6 @@ namespace UnityEngine
             s_AnyDeclared = true;
         }
 
-        /// <summary>Stand-in: name of the declared state being played, or null.</summary>
-        public string currentStateName { get { return m_Current == null ? null : m_Current.name; } }
-
         /// <summary>Unity hashes names with CRC-32.</summary>
         public static int StringToHash(string name)
         {
@@ -84,14 +81,10 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
         public void SetBool(int id, bool value) { m_Bools[id] = value; }
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-        public bool GetBool(int id) { bool b; return m_Bools.TryGetValue(id, out b) && b; }
         public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
         public void SetFloat(int id, float value) { m_Floats[id] = value; }
-        public float GetFloat(string name) { float f; return m_Floats.TryGetValue(StringToHash(name), out f) ? f : 0f; }
         public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
         public void SetInteger(int id, int value) { m_Ints[id] = value; }
-        public int GetInteger(string name) { int i; return m_Ints.TryGetValue(StringToHash(name), out i) ? i : 0; }
         public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
         public void ResetTrigger(int id) { m_Triggers.Remove(id); }
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
@@ -240,24 +233,15 @@ namespace UnityEngine
             m_Length = length;
             m_NormalizedTime = normalizedTime;
         }
-
-        public bool IsName(string name) { return name == m_Name; }
-        public float length { get { return m_Length; } }
-        public float normalizedTime { get { return m_NormalizedTime; } }
-        public int shortNameHash { get { return m_Name == null ? 0 : Animator.StringToHash(m_Name); } }
     }
 
     /// <summary>The argument of an animation event's method.</summary>
     public sealed class AnimationEvent
     {
-        public string functionName;
-        public string stringParameter;
-        public float time;
     }
 
     public sealed class AnimationClip : Object
     {
-        public float length;
     }
 
     /// <summary>Controller placeholder: no clips unless the host gives some.</summary>

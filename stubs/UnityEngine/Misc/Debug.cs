@@ -3,12 +3,10 @@ using System;
 
 namespace UnityEngine
 {
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
-
         private static void Write(LogType type, string message, string stackTrace, string printed = null)
         {
             string prefix = type == LogType.Log ? "" : "[" + type + "] ";
@@ -19,26 +17,14 @@ namespace UnityEngine
         private static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 
         public static void Log(object message) { Write(LogType.Log, Text(message), null); }
-        public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Write(LogType.Warning, Text(message), null); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Write(LogType.Error, Text(message), null); }
-        public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 
         public static void LogException(Exception exception)
         {
             Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace, exception.ToString());
         }
 
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
-
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", null); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, Text(message), null); }
-
         public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
     }
 }

@@ -6,18 +6,13 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Return = 13,
         Escape = 27,
-        Space = 32,
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended = 3 }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
         public TouchPhase phase;
@@ -70,23 +65,7 @@ namespace UnityEngine
             s_MouseQueue.Add(new MouseState { frame = NextFrame(last), position = position, left = leftDown, right = rightDown });
         }
 
-        /// <summary>Host hook: a scroll of the wheel (y) during the next frame only; the mouse stays as it is.</summary>
-        public static void SetScroll(float y)
-        {
-            Sync();
-            MouseState basis = s_MouseQueue.Count > 0 ? s_MouseQueue[s_MouseQueue.Count - 1] : s_Mouse;
-            int at = NextFrame(basis.frame);
-            MouseState scrolled = basis;
-            scrolled.frame = at;
-            scrolled.scroll = new Vector2(0f, y);
-            MouseState after = basis;
-            after.frame = at + 1;
-            after.scroll = Vector2.zero;
-            s_MouseQueue.Add(scrolled);
-            s_MouseQueue.Add(after);
-        }
-
-        /// <summary>Host hook: the key is down during the next frame only (GetKeyDown and GetKey true then, GetKeyUp the frame after).</summary>
+        /// <summary>Host hook: the key is down during the next frame only (GetKeyDown true then).</summary>
         public static void PressKey(KeyCode key)
         {
             int last = -1;
@@ -129,9 +108,7 @@ namespace UnityEngine
             return false;
         }
 
-        public static bool GetKey(KeyCode key) { return KeyAt(key, Time.frameCount); }
         public static bool GetKeyDown(KeyCode key) { return KeyAt(key, Time.frameCount); }
-        public static bool GetKeyUp(KeyCode key) { return KeyAt(key, Time.frameCount - 1); }
 
         public static int touchCount { get { return 0; } }
         public static Touch[] touches { get { return new Touch[0]; } }

@@ -173,7 +173,6 @@ namespace UnityEngine
     public partial class Texture2D : Texture
     {
         internal Texture2D() { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
 
     public partial class RenderTexture : Texture
@@ -191,19 +190,11 @@ namespace UnityEngine
 
     public partial class Light : Behaviour { }
 
-    /// <summary>Particle system: play state and a count of emitted particles, nothing simulated.</summary>
+    /// <summary>Particle system: nothing simulated.</summary>
     public partial class ParticleSystem : Component
     {
-        private bool m_Playing;
-        private int m_Emitted;
-
-        public bool isPlaying { get { return m_Playing; } }
-        /// <summary>Stand-in: particles emitted so far (Emit and Play), for the host and tests.</summary>
-        public int emittedCount { get { return m_Emitted; } }
-
-        public void Play() { m_Playing = true; }
-        public void Stop() { m_Playing = false; }
-        public void Emit(int count) { m_Emitted += count; }
+        public void Stop() { }
+        public void Emit(int count) { }
     }
 
     /// <summary>
@@ -229,12 +220,6 @@ namespace UnityEngine
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             return new Vector3(position.x, 0f, position.y);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            // z is the depth from the camera, as in Unity.
-            return new Vector3(position.x, position.z, transform.position.y - position.y);
         }
     }
 

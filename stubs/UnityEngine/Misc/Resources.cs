@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Resources and TextAsset (engine not rebuilt): text files from the game's Resources folder, prefabs the host registered, blank placeholders for art.
+// Stand-in for Unity's UnityEngine.Resources and TextAsset (engine not rebuilt): text files from the game's Resources folder, blank placeholders for art (no prefab is loaded by path).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,7 +11,6 @@ namespace UnityEngine
         private byte[] m_Bytes = new byte[0];
 
         public TextAsset() { }
-        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
         /// <summary>The content as UTF-8 text (a leading byte order mark is dropped).</summary>
@@ -23,47 +22,22 @@ namespace UnityEngine
             }
         }
 
-        public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
-
         public override string ToString() { return text; }
     }
 
     public static class Resources
     {
-        private static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
-        private static readonly Dictionary<string, Func<GameObject>> s_PrefabBuilders = new Dictionary<string, Func<GameObject>>();
         private static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
-        private static string s_Root;
 
         static Resources()
         {
-            Engine.OnReset += () =>
-            {
-                s_Cache.Clear();
-                // Prefabs built from a builder are rebuilt after a reset; registered objects stay as given.
-                foreach (string path in s_PrefabBuilders.Keys) s_Prefabs.Remove(path);
-            };
+            Engine.OnReset += () => s_Cache.Clear();
         }
 
-        /// <summary>The game's Resources folder: by default the "Resources" folder next to the running program.</summary>
-        public static string rootPath
+        /// <summary>The game's Resources folder: the "Resources" folder next to the running program.</summary>
+        private static string rootPath
         {
-            get { return s_Root ?? Path.Combine(AppContext.BaseDirectory, "Resources"); }
-            set { s_Root = value; }
-        }
-
-        /// <summary>Host hook: Load(path) answers this asset (a prefab built with Engine.BuildAsset).</summary>
-        public static void RegisterPrefab(string path, GameObject asset)
-        {
-            s_PrefabBuilders.Remove(path);
-            s_Prefabs[path] = asset;
-        }
-
-        /// <summary>Host hook: the prefab is built with Engine.BuildAsset on its first load (and again after Engine.Reset).</summary>
-        public static void RegisterPrefab(string path, Func<GameObject> build)
-        {
-            s_Prefabs.Remove(path);
-            s_PrefabBuilders[path] = build;
+            get { return Path.Combine(AppContext.BaseDirectory, "Resources"); }
         }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
@@ -72,13 +46,6 @@ namespace UnityEngine
         public static Object Load(string path, Type systemTypeInstance)
         {
             Type type = systemTypeInstance ?? typeof(Object);
-
-            GameObject prefab = Prefab(path);
-            if (prefab != null)
-            {
-                if (type.IsInstanceOfType(prefab)) return prefab;
-                if (typeof(Component).IsAssignableFrom(type)) return prefab.GetComponent(type);
-            }
 
             string key = type.FullName + "|" + path;
             Object cached;
@@ -101,17 +68,6 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets()
         {
             return new AsyncOperation();
-        }
-
-        private static GameObject Prefab(string path)
-        {
-            GameObject asset;
-            if (s_Prefabs.TryGetValue(path, out asset) && asset != null) return asset;
-            Func<GameObject> build;
-            if (!s_PrefabBuilders.TryGetValue(path, out build)) return null;
-            asset = Engine.BuildAsset(build);
-            s_Prefabs[path] = asset;
-            return asset;
         }
 
         private static string LastPart(string path)

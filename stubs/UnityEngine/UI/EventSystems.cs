@@ -33,7 +33,7 @@ namespace UnityEngine.EventSystems
 
     public partial class PointerEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public enum InputButton { Left = 0 }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
@@ -42,7 +42,6 @@ namespace UnityEngine.EventSystems
         public Vector2 pressPosition { get; set; }
         public InputButton button { get; set; }
         public int clickCount { get; set; }
-        public bool dragging { get; set; }
         public bool eligibleForClick { get; set; }
     }
 
@@ -112,9 +111,9 @@ namespace UnityEngine.EventSystems
 
     public enum EventTriggerType
     {
-        PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4, Drag = 5, Drop = 6,
-        Scroll = 7, UpdateSelected = 8, Select = 9, Deselect = 10, Move = 11, InitializePotentialDrag = 12,
-        BeginDrag = 13, EndDrag = 14, Submit = 15, Cancel = 16
+        PointerDown = 2, PointerUp = 3, PointerClick = 4, Drag = 5,
+        Select = 9, Deselect = 10,
+        BeginDrag = 13, EndDrag = 14
     }
 
     /// <summary>Receives the events of its object and invokes the entries whose eventID matches, in list order.</summary>

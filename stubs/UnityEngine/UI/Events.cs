@@ -21,11 +21,6 @@ namespace UnityEngine.Events
             if (call != null) Calls.Add(call);
         }
 
-        protected void RemoveCall(Delegate call)
-        {
-            if (call != null) Calls.RemoveAll(d => d.Equals(call));
-        }
-
         public void RemoveAllListeners()
         {
             Calls.Clear();
@@ -49,7 +44,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { AddCall(call); }
-        public void RemoveListener(UnityAction call) { RemoveCall(call); }
 
         public void Invoke()
         {
@@ -62,7 +56,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
 
         public void Invoke(T0 arg0)
         {

@@ -157,9 +157,7 @@ namespace UnityEngine.UI
         private bool m_Dragging;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
         public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
-        public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
         public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
         private RectTransform ViewRect { get { return m_Viewport != null ? m_Viewport : transform as RectTransform; } }

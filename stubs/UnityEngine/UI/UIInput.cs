@@ -1,4 +1,4 @@
-// Host-side helper standing in for Unity's pointer input module and ExecuteEvents: delivers a click or a drag to a UI object the way an EventSystem would (engine not rebuilt).
+// Host-side helper standing in for Unity's pointer input module and ExecuteEvents: delivers a click to a UI object the way an EventSystem would (engine not rebuilt).
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
@@ -10,15 +10,11 @@ namespace UnityEngine.EventSystems
     /// The pointer reaches an object when it is active in the hierarchy, some graphic of it (itself or an active child;
     /// enabled, raycastTarget) is under CanvasGroups that all block raycasts, or it has no graphic at all.
     /// Events then go as in Unity: pointer-down to the first object from the target upward that handles it, pointer-up
-    /// to that same object, click to the first click handler upward when it is that same object; drags to the first
-    /// drag handler upward, starting once the pointer moved <see cref="DragThreshold"/> pixels from the press.
+    /// to that same object, click to the first click handler upward when it is that same object.
     /// A handler that throws is logged and the others still run.
     /// </summary>
     public static class UIInput
     {
-        /// <summary>Unity's default EventSystem.pixelDragThreshold.</summary>
-        public const float DragThreshold = 10f;
-
         /// <summary>True when a click on the target would reach a handler that acts on it: a Button or Toggle only
         /// when IsInteractable(), an EventTrigger only with a PointerDown/PointerUp/PointerClick entry, any other
         /// pointer handler (a game script) always.</summary>
@@ -43,46 +39,7 @@ namespace UnityEngine.EventSystems
             if (!IsClickable(target)) return false;
             var data = new PointerEventData(EventSystem.current) { position = (Vector2)target.transform.position };
             var press = Press(target, data);
-            Release(target, data, press, null);
-            return true;
-        }
-
-        /// <summary>Press at <paramref name="from"/>, move to <paramref name="to"/> in <paramref name="steps"/> equal
-        /// moves (each an OnDrag with its delta once dragging), release there (over the same target). Returns false
-        /// (and delivers nothing) when the pointer does not reach the target or no press or drag handler takes it.</summary>
-        public static bool Drag(GameObject target, Vector2 from, Vector2 to, int steps = 5)
-        {
-            if (!ReachedByPointer(target)) return false;
-            var drag = GetEventHandler<IDragHandler>(target);
-            if (drag == null && GetEventHandler<IPointerDownHandler>(target) == null
-                && GetEventHandler<IPointerClickHandler>(target) == null) return false;
-            var data = new PointerEventData(EventSystem.current) { position = from };
-            var press = Press(target, data);
-            steps = Math.Max(1, steps);
-            for (int i = 1; i <= steps; i++)
-            {
-                var position = i == steps ? to : from + (to - from) * ((float)i / steps);
-                data.delta = position - data.position;
-                data.position = position;
-                if (drag == null) continue;
-                if (!data.dragging && (position - data.pressPosition).sqrMagnitude >= DragThreshold * DragThreshold)
-                {
-                    Execute<IBeginDragHandler>(drag, h => h.OnBeginDrag(data));
-                    data.dragging = true;
-                }
-                if (data.dragging)
-                {
-                    // A press taken by another object than the drag ends here and can no longer click.
-                    if (press != drag)
-                    {
-                        Execute<IPointerUpHandler>(press, h => h.OnPointerUp(data));
-                        data.eligibleForClick = false;
-                        press = null;
-                    }
-                    Execute<IDragHandler>(drag, h => h.OnDrag(data));
-                }
-            }
-            Release(target, data, press, drag);
+            Release(target, data, press);
             return true;
         }
 
@@ -99,14 +56,12 @@ namespace UnityEngine.EventSystems
                 ?? GetEventHandler<IPointerClickHandler>(target);
         }
 
-        private static void Release(GameObject target, PointerEventData data, GameObject press, GameObject drag)
+        private static void Release(GameObject target, PointerEventData data, GameObject press)
         {
             if (press != null) Execute<IPointerUpHandler>(press, h => h.OnPointerUp(data));
             var click = GetEventHandler<IPointerClickHandler>(target);
             if (press != null && press == click && data.eligibleForClick)
                 Execute<IPointerClickHandler>(press, h => h.OnPointerClick(data));
-            if (drag != null && data.dragging) Execute<IEndDragHandler>(drag, h => h.OnEndDrag(data));
-            data.dragging = false;
         }
 
         private static bool Acts(IEventSystemHandler handler, bool getsClick)
