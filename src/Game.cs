@@ -1039,7 +1039,7 @@ public class Game : MonoBehaviour {
             AIController.CurrentStrategy = "Human";
             KickOff();
         } else {
-            if (currentMultiplayerMode == MultiplayerGameMode.HotSeat || isFirstMove || lastScoreTeam == TeamSide.Right) {
+            if ((currentMultiplayerMode == MultiplayerGameMode.HotSeat || isFirstMove || lastScoreTeam == TeamSide.Right) && (currentGameMode != GameMode.SinglePlayer || Phase == GamePhase.Ready)) {
                 ball.IsInteractive = true;
             }
             if (Phase == GamePhase.Move || Phase == GamePhase.MoveRestricted || Phase == GamePhase.Ready || Phase == GamePhase.SelectingForPower) {

@@ -137,6 +137,13 @@ public class MatchRuleTests
         Rig.Do("wait 1", "tap 0 0"); // the ball is back on its spot, the CPU still moving
         Assert.Contains("CPU is thinking", Rig.Texts);
         Assert.Equal(GamePhase.Move, Rig.Game.Phase);
+
+        // After a CPU goal the player may move one kitten: a release, then a tap on the ball, while the CPU moves.
+        Rig.PlayUntil(() => Rig.Game.scoreRightTeam > 0, 120, "a CPU goal");
+        Rig.WaitFor(() => Rig.Game.Phase == GamePhase.Move, 5, "the CPU's move");
+        Rig.Do("wait 1", "tap 5 5", "tap 0 0");
+        Assert.Contains("CPU is thinking", Rig.Texts);
+        Assert.Equal(GamePhase.Move, Rig.Game.Phase);
     }
 
     [Fact]
