@@ -188,6 +188,7 @@ public static class MenuScenes
             var go = Kit.Img(skin.Key, content, -375 + (i % 4) * 250, 140 - (i / 4) * 270, 230, 230).gameObject;
             go.AddComponent<CanvasGroup>();
             Kit.Set(Thumbnail(go, ms, true), "skinName", skin.Key);
+            Kit.Set(go.GetComponent<KittenThumbnail>(), "power", System.Enum.Parse(typeof(PowerType), skin.Value));
             i++;
         }
         return scroll;

@@ -39,6 +39,15 @@ public class JobTests
     public void Job03_MatchSettingsTakeTheOptionsThenEachSidesKitten()
     {
         Rig.Start();
+        Rig.Do("click Play", "wait 0.5", "click SinglePlayer", "wait 2", "click PowerTab", "wait 1", "click Rockies", "click Info", "wait 1");
+        Assert.Contains("Rockies | Power: Stone Wall | Planet: Petra | A kitten of solid rock", Rig.Texts);
+        Rig.Do("click InfoClose", "wait 1");
+        Assert.DoesNotContain("InfoClose", Rig.Clickable);
+        Rig.Do("click Info", "wait 1", "key Escape", "wait 1"); // the back key closes the panel only
+        Assert.DoesNotContain("InfoClose", Rig.Clickable);
+        Assert.Equal("MainMenu > MatchSettings", Rig.Screens);
+
+        Rig.Start();
         Rig.HotSeat(targetScore: 3, kittens: 2, left: "Pink", right: "Ginger");
         Assert.Equal(3, ConfigManager.Instance.TargetScore);
         Assert.Equal("Pink", ConfigManager.Instance.LeftTeamSkin.Name);
