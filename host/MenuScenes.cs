@@ -187,8 +187,9 @@ public static class MenuScenes
             if ((skin.Value != "NonPower") != powers) continue;
             var go = Kit.Img(skin.Key, content, -375 + (i % 4) * 250, 140 - (i / 4) * 270, 230, 230).gameObject;
             go.AddComponent<CanvasGroup>();
-            Kit.Set(Thumbnail(go, ms, true), "skinName", skin.Key);
-            Kit.Set(go.GetComponent<KittenThumbnail>(), "power", System.Enum.Parse(typeof(PowerType), skin.Value));
+            KittenThumbnail thumb = Thumbnail(go, ms, true);
+            Kit.Set(thumb, "skinName", skin.Key);
+            Kit.Set(thumb, "power", System.Enum.Parse(typeof(PowerType), skin.Value));
             i++;
         }
         return scroll;
