@@ -362,11 +362,11 @@ public class AIController : MonoBehaviour
 
         bool succeed = false;
 
-        for (int i = 0; i < 30; i++)
+        // With no ball samples there is no target, and the fallback below moves a random kitten.
+        // The other routines that read ballPositions do the same.
+        for (int i = 0; i < 30 && ballPositions.Count > 0; i++)
         {
             Kitten kitten = null;
-            // Random.Range(0, 0) returns 0, so an empty ballPositions list throws on indexing
-            // here. The same holds in the other routines that read ballPositions.
             int pos = Random.Range(0, ballPositions.Count);
             Vector3 targetPos = ballPositions[pos];
 
@@ -441,22 +441,24 @@ public class AIController : MonoBehaviour
         Kitten farestKitten = null;
         for (int i = 0; i < kittens.Length; i++)
         {
-            // The inner loop starts at 1, so kittens[0] is never picked as the farthest.
-            for (int j = 1; j < kittens.Length; j++)
+            // Sums the squared distances from kitten i to all the others; the largest sum is the
+            // farthest kitten.
+            float dist2Kitten = 0f;
+            for (int j = 0; j < kittens.Length; j++)
             {
-                float dist2Kitten = (kittens[i].transform.position - kittens[j].transform.position).sqrMagnitude;
+                dist2Kitten += (kittens[i].transform.position - kittens[j].transform.position).sqrMagnitude;
+            }
 
-                if (dist2Kitten > maxDist)
-                {
-                    maxDist = dist2Kitten;
-                    farestKitten = kittens[j];
-                }
+            if (dist2Kitten > maxDist)
+            {
+                maxDist = dist2Kitten;
+                farestKitten = kittens[i];
             }
         }
 
         bool succeed = false;
 
-        if (farestKitten)
+        if (farestKitten && ballPositions.Count > 0)
         {
             for (int i = 0; i < 30; i++)
             {
@@ -473,9 +475,7 @@ public class AIController : MonoBehaviour
                 //Test if it's a allowed move
                 if (gameManager.IsLegalMove(farestKitten, targetPos))
                 {
-                    // Compares distances from the origin rather than the distance between the two
-                    // points. Two points at the same radius on opposite sides count as no change.
-                    float dMag = targetPos.magnitude - farestKitten.transform.position.magnitude;
+                    float dMag = (targetPos - farestKitten.transform.position).magnitude;
 
                     if (Mathf.Abs(dMag) < MIN_MAG_DIFFERENCE) continue;
 
@@ -526,7 +526,7 @@ public class AIController : MonoBehaviour
 
         bool succeed = false;
 
-        if (ball.lastTouchedAIKitten)
+        if (ball.lastTouchedAIKitten && ballPositions.Count > 0)
         {
             for (int i = 0; i < 30; i++)
             {
@@ -544,7 +544,7 @@ public class AIController : MonoBehaviour
                 //Test if it's a allowed move
                 if (gameManager.IsLegalMove(ball.lastTouchedAIKitten, targetPos))
                 {
-                    float dMag = targetPos.magnitude - ball.lastTouchedAIKitten.transform.position.magnitude;
+                    float dMag = (targetPos - ball.lastTouchedAIKitten.transform.position).magnitude;
 
                     if (Mathf.Abs(dMag) < MIN_MAG_DIFFERENCE) continue;
 

@@ -133,8 +133,14 @@ public class Ball : MonoBehaviour
         WallCollider wallCollider = other.GetComponent<WallCollider>();
 
         if(wallCollider != null) {
-            if(!game.isPredictingGoal) SoundManager.Instance.PlaySfx("rebote", false, 0.3f);
-            vel = FixedVector2.Reflect( vel, wallCollider.Normal);
+            // Bounces only while heading out from the field's centre, across the wall's normal, so
+            // a ball still inside the wall after a bounce keeps going out of it.
+            Vector3 outwards = other.transform.position - initialPosition;
+            Fix64 outwardsDot = FixedVector2.Dot(new FixedVector2((Fix64)outwards.x, (Fix64)outwards.z), wallCollider.Normal);
+            if(FixedVector2.Dot(vel, wallCollider.Normal) * outwardsDot > Fix64.Zero) {
+                if(!game.isPredictingGoal) SoundManager.Instance.PlaySfx("rebote", false, 0.3f);
+                vel = FixedVector2.Reflect( vel, wallCollider.Normal);
+            }
         }
         else {
             Goal goalCollider = other.GetComponent<Goal>();

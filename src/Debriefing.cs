@@ -26,6 +26,7 @@ public class Debriefing : AbstractScreen
 
     private int gemsWon;
     private Action _currentCallback;
+    private bool inTransition;
 
     public void SetupForMultiPlayer(int scoreLeft, int scoreRight, float time)
     {
@@ -119,6 +120,7 @@ public class Debriefing : AbstractScreen
 
     public override void OnEnter()
     {
+        inTransition = false;
 		Image l = Lights.GetComponent<Image>();
         l.SetAlpha(0.0f);
 
@@ -154,6 +156,7 @@ public class Debriefing : AbstractScreen
 
 	private void EndTransition(UnityEngine.Events.UnityAction callback)
 	{
+        inTransition = true;
         Image l = Lights.GetComponent<Image>();
         l.SetAlpha(1.0f);
 
@@ -268,6 +271,9 @@ public class Debriefing : AbstractScreen
     /// </summary>
     private void CheckDuplicateGemLogic(System.Action callback)
     {
+        // Once an exit has started, further exits are ignored, so it runs and pops only once.
+        if (inTransition) return;
+
         //If we are in SinglePlayer and won the game
         if (ConfigManager.Instance.CurrentGameMode == GameMode.SinglePlayer && GameWon)
         {

@@ -288,6 +288,7 @@ public class Game : MonoBehaviour {
     public Fix64 deltaTime = (Fix64)0.02f;
     private Fix64 gameTime = Fix64.Zero;
     private TeamSide predictionGoalTeam;
+    private static readonly Fix64 MAX_PREDICTION_TIME = (Fix64)60;
     private bool matchStarted;
     private GameNetwork gameNet;
     public GameNetwork GameNet {
@@ -331,7 +332,8 @@ public class Game : MonoBehaviour {
         ResetForPredictor();
         predictionGoalTeam = TeamSide.None;
         gameTime = Fix64.Zero;
-        while (true) {
+        // A shot that scores no goal within MAX_PREDICTION_TIME seconds counts as no goal.
+        while (gameTime < MAX_PREDICTION_TIME) {
             FixedUpdate();
             if (predictionGoalTeam != TeamSide.None) {
                 isPredictingGoal = false;
@@ -339,6 +341,9 @@ public class Game : MonoBehaviour {
                 return predictionGoalTeam;
             }
         }
+        isPredictingGoal = false;
+        ResetForPredictor();
+        return TeamSide.None;
     }
 
     private bool CanMoveKitten(Kitten k) {
@@ -1234,7 +1239,8 @@ public class Game : MonoBehaviour {
                     break;
                 case GameMode.Multiplayer:
                     if (currentMultiplayerMode == MultiplayerGameMode.HotSeat) {
-                        result = winner == TeamSide.Left ? MatchResult.Won : MatchResult.Lost;
+                        // Between two people on one device either side's win is shown as a win.
+                        result = MatchResult.Won;
                     } else {
                         result = winner == LocalPlayer.Team.Side ? MatchResult.Won : MatchResult.Lost;
                     }
@@ -1278,8 +1284,9 @@ public class Game : MonoBehaviour {
                 break;
             case MatchResult.Won:
                 yield return new WaitForSeconds(delay - 0.5f);
-                MatchWon won = (MatchWon)ScreenManager.CurrentActive();
-                won.EndTransition();
+                // The back key may have closed the win screen already.
+                MatchWon won = ScreenManager.CurrentActive() as MatchWon;
+                if (won != null) won.EndTransition();
                 break;
             case MatchResult.Lost:
                 yield return new WaitForSeconds(delay - 0.5f);

@@ -45,7 +45,8 @@ public class KittenPreview : MonoBehaviour
 
     /// <summary>
     /// Each pass stands for 6 to 11 whole seconds with probability 0.5, plays "Won" with
-    /// probability 0.25, and otherwise does nothing. The last two wait 2 seconds.
+    /// probability 0.25, and otherwise does nothing. The last two wait 2 seconds. Every pass
+    /// ends sitting again.
     /// </summary>
     IEnumerator RandomAnimationsCoroutine()
     {
@@ -66,6 +67,7 @@ public class KittenPreview : MonoBehaviour
                 animator.SetTrigger("Won");
             }
             yield return new WaitForSeconds(wait);
+            animator.SetBool("Standing", false);
         }
     }
 

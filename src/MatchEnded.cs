@@ -70,7 +70,8 @@ public class MatchEnded : AbstractScreen {
 	public override void OnExit() {
 		foreach (var star in stars) {
 			var starRect = (star as Transform).GetComponent<RectTransform>();
-			
+			// A star still flying would overwrite the reset below.
+			starRect.DOKill();
 			starRect.anchoredPosition = Vector3.zero;
 			starRect.localScale = Vector3.one;
 		}
@@ -96,7 +97,10 @@ public class MatchEnded : AbstractScreen {
 	}
 
 	private void ShowDebriefing() {
-		ScreenManager.Pop();
+		// A second back press runs its own fade; only the first pops, while this screen is on top.
+		if (ScreenManager.CurrentActive() == this) {
+			ScreenManager.Pop();
+		}
 	}
 	
 	public override void OnBackPressed() {

@@ -735,7 +735,7 @@ public class MatchSettings : AbstractScreen
         }
 
         currentScrollRect = tab;
-        currentScrollRectRT = currentScrollRectRT.GetComponent<RectTransform>();
+        currentScrollRectRT = currentScrollRect.GetComponent<RectTransform>();
 
         // In the options step the grids are not on screen yet, so they are not moved and no
         // default skin is picked.

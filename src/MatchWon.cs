@@ -99,6 +99,8 @@ public class MatchWon : AbstractScreen
         foreach (Transform star in stars)
         {
             RectTransform rt = star.GetComponent<RectTransform>();
+            // A star still flying would overwrite the reset below.
+            rt.DOKill();
             rt.anchoredPosition = Vector3.zero;
             rt.localScale = Vector3.one;
         }
@@ -124,7 +126,11 @@ public class MatchWon : AbstractScreen
 
     private void ShowDebriefing()
     {
-        ScreenManager.Pop();
+        // A second back press runs its own fade; only the first pops, while this screen is on top.
+        if (ScreenManager.CurrentActive() == this)
+        {
+            ScreenManager.Pop();
+        }
     }
 
     public override void OnBackPressed()

@@ -92,13 +92,13 @@ public class Options : AbstractScreen
 
     private void OnEndTransition()
     {
-        // It only pops when this screen is on top; otherwise inTransition stays true and later
-        // exits are ignored.
+        // It only pops when this screen is on top; the guard is cleared either way, so home and
+        // back work again once a screen opened meanwhile is closed.
         if(ScreenManager.CurrentActive() == this)
         {
             ScreenManager.Pop();
-            inTransition = false;
         }
+        inTransition = false;
     }
 
     public void OnCreditsClicked()

@@ -27,6 +27,8 @@ public class PlayerNetwork : NetworkBehaviour {
 	}
 
 	void SetName (string newName) {
+		// With a hook the SyncVar is not assigned by itself; the hook keeps the value.
+		Name = newName;
 		// An empty name, as sent for unauthenticated users, shows the localized guest label.
 		if (newName == string.Empty) newName = SmartLocalization.LanguageManager.Instance.GetTextValue ("[Guest]");
 		gameManager.SetPlayerName (player.Team.Side, newName);

@@ -116,8 +116,11 @@ namespace ScreenLib
                 }
             }
 
-            // If no screen matched, screen is null here and ToString throws.
-            AnalyticsManager.Instance.LogScreenEvent(screen.ToString());
+            // If no screen matched, screen is null here: nothing is logged and null is returned.
+            if (screen != null)
+            {
+                AnalyticsManager.Instance.LogScreenEvent(screen.ToString());
+            }
 
             return screen;
         }

@@ -107,6 +107,12 @@ namespace DG.Tweening
             });
         }
 
+        /// <summary>Kills the tweens started on this component, leaving it where they had brought it.</summary>
+        public static int DOKill(this Component target)
+        {
+            return TweenManager.Kill(target);
+        }
+
         // ---- RectTransform ----
 
         public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration)

@@ -237,6 +237,19 @@ namespace DG.Tweening
             tweens.Add(tween);
         }
 
+        /// <summary>Stops the running tweens of the target where they are; returns how many.</summary>
+        internal static int Kill(UnityEngine.Object target)
+        {
+            int killed = 0;
+            foreach (Tween tween in tweens)
+            {
+                if (!tween.active || !ReferenceEquals(tween.target, target)) continue;
+                tween.active = false;
+                killed++;
+            }
+            return killed;
+        }
+
         private static void Update()
         {
             float deltaTime = Time.deltaTime;
