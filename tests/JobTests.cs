@@ -46,6 +46,15 @@ public class JobTests
         Rig.Do("click Info", "wait 1", "key Escape", "wait 1"); // the back key closes the panel only
         Assert.DoesNotContain("InfoClose", Rig.Clickable);
         Assert.Equal("MainMenu > MatchSettings", Rig.Screens);
+        // The kitten beside the grid stands up for a while, then sits again.
+        Animator preview = GameObject.Find("PreviewLeft").GetComponentInChildren<Animator>();
+        System.Func<bool> standing = () => { bool b; return Rig.Get<System.Collections.Generic.Dictionary<int, bool>>(preview, "m_Bools").TryGetValue(Animator.StringToHash("Standing"), out b) && b; };
+        Rig.WaitFor(standing, 30, "the preview standing");
+        Rig.WaitFor(() => !standing(), 60, "the preview sitting");
+
+        Rig.Start(); // a power tab chosen in the options step shows its grid
+        Rig.Do("click Play", "wait 0.5", "click Multiplayer", "wait 1", "click HotSeat", "wait 0.5", "click PowerTab", "wait 1", "click Next", "wait 2.5");
+        Assert.StartsWith("Blaze, Rockies", Rig.Clickable);
 
         Rig.Start();
         Rig.HotSeat(targetScore: 3, kittens: 2, left: "Pink", right: "Ginger");
@@ -84,9 +93,14 @@ public class JobTests
         Rig.KickOffUntilGoal();
         Rig.WaitFor(() => Rig.Screens == "MatchWon", 2, "the winner");
         Assert.Contains("Player 1 wins!", Rig.Texts); // seed 3: the left side scores
+        Rig.Do("key Escape"); // the back key closes the win screen early; the debriefing still follows
         Rig.WaitFor(() => Rig.Screens == "Debriefing", 10, "the debriefing");
         Rig.Do("wait 1.5");
         Assert.Equal("Match over | 1 - 0 | Replay | Home", Rig.Texts); // no gems between two people
+        Rig.Do("click Replay", "wait 3");
+        Rig.KickOffUntilGoal();
+        Rig.WaitFor(() => Rig.Screens == "MatchWon", 2, "the winner");
+        Assert.Contains("Player 2 wins!", Rig.Texts); // this time the right side scores
         Assert.Empty(Rig.Exceptions);
     }
 
@@ -148,6 +162,9 @@ public class JobTests
         for (int i = 0; i < 5; i++) Rig.Do("click NextButton");
         Rig.Do("wait 2", "click Options/Content/Home", "wait 1");
         Assert.Equal("MainMenu", Rig.Screens);
+        // Credits opened while the options slide out: once they close, the back key still leaves the options.
+        Rig.Do("click Options", "wait 0.6", "click Options/Content/Home", "wait 0.1", "click Credits", "wait 1", "click Credits/Back", "wait 1", "key Escape", "wait 1");
+        Assert.Equal("MainMenu", Rig.Screens);
         Rig.Reload();
         Assert.False(UserProfile.Instance.MusicEnabled);
         Assert.Empty(Rig.Exceptions);
@@ -168,7 +185,7 @@ public class JobTests
         Assert.False(UserProfile.Instance.SharedSomething);
         Rig.Do("click Next", "click Yes", "wait 0.1");
         Assert.Contains("No video available", Rig.Texts);
-        Rig.Do("click Ok", "click Next", "click No", "wait 2");
+        Rig.Do("click Ok", "click Next", "click No", "key Escape", "wait 2"); // the back key is ignored once leaving
         Assert.Equal("-", Rig.Screens);
         Assert.Equal(0, Rig.Game.scoreLeftTeam);
         Assert.Equal(10, UserProfile.Instance.GetGemsWon());

@@ -46,6 +46,8 @@ public class MatchRuleTests
         ball.Velocity = Rig.V(20, 3);
         ball.UpdatePhysics(null);
         Assert.Equal(Rig.V(-20, 3), ball.Velocity);
+        ball.UpdatePhysics(null); // still inside the wall, now heading out of it: no second bounce
+        Assert.Equal(Rig.V(-20, 3), ball.Velocity);
 
         Kitten k = Rig.Kitten("KittenL1"); // at (0, 5)
         k.Lianed = true;
@@ -202,6 +204,15 @@ public class MatchRuleTests
         Rig.WaitFor(() => Rig.Game.Phase == GamePhase.Ready, 3, "the end of the CPU's turn");
         // No CPU kitten has touched the ball: one of them, any, moves instead.
         Assert.Equal(1, CpuKittens().Zip(before, (a, b) => a != b).Count(moved => moved));
+        before = CpuKittens();
+        while (Roll(s) > 20) s++;
+        UnityEngine.Random.InitState(s); // a roll in 1..20: blocking the shot, but no shot has left a ball sample
+        ai.MakeAIMoves(true);
+        Assert.Equal("TryToBlockTrayectory", AIController.CurrentStrategy);
+        Rig.Do("wait 3");
+        Assert.True(Rig.Ball.IsInteractive); // the turn ends, a random kitten moved instead
+        Assert.Equal(1, CpuKittens().Zip(before, (a, b) => a != b).Count(moved => moved));
+        Assert.Empty(Rig.Exceptions);
 
         // A roll in 1..100 walks the weights in order: attacking 20 15 15 50, defending 5 5 5 5 80.
         string[] names = { "TryToBlockTrayectory", "BringFarestCatCloser", "MoveLastCatThatTouchedTheBall", "MakeSingleRandomMove", "NoMove" };
