@@ -95,10 +95,10 @@ public class AIController : MonoBehaviour
     public void MakeAIMoves(bool attacking)
     {
         DebugUtils.Log(attacking);
-        List<AIHeuristic> l = attacking ? attackHeuristics : defenseHeuristics;
+        List<AIHeuristic> heuristics = attacking ? attackHeuristics : defenseHeuristics;
         int probSum = 0;
 
-        foreach (var h in l)
+        foreach (var h in heuristics)
         {
             probSum += h.p;
         }
@@ -106,19 +106,19 @@ public class AIController : MonoBehaviour
         // Picks a value in 1..probSum, since the upper bound of the int overload is exclusive.
         // With defense weights 5,5,5,5,80 (sum 100), a roll of 1-5 runs the first heuristic and
         // 21-100 runs NoMove.
-        int pos = Random.Range(1, probSum + 1);
+        int roll = Random.Range(1, probSum + 1);
 
         // Subtracting each weight until the remainder reaches zero selects entry i with chance
         // p/probSum. If every weight were zero, probSum would be 0, the roll would always be 1 and
         // nothing would run.
-        for (int i = 0; i < l.Count; i++)
+        for (int i = 0; i < heuristics.Count; i++)
         {
-            pos -= l[i].p;
-            if (pos <= 0)
+            roll -= heuristics[i].p;
+            if (roll <= 0)
             {
-                CurrentStrategy = l[i].name;
+                CurrentStrategy = heuristics[i].name;
                 SoundManager.Instance.PlaySfx("cpu_loading");
-                l[i].method();
+                heuristics[i].method();
                 return;
             }
         }

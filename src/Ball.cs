@@ -205,7 +205,7 @@ public class Ball : MonoBehaviour
         CheckColliders();
         if(kitten == null) return;
 
-        Fix64 drag_ = drag;
+        Fix64 stepDrag = drag;
         force.x = Fix64.Zero;
         force.y = Fix64.Zero;
 
@@ -218,7 +218,7 @@ public class Ball : MonoBehaviour
 
             // A dampening kitten multiplies drag by 0.75 for this step. For example, 0.998 × 0.75
             // gives about 0.7485.
-            drag_ *= PlayerDampening;
+            stepDrag *= PlayerDampening;
             if(!game.isPredictingGoal)
                 kitten.Player.IncreaseEnergy();
         }
@@ -244,8 +244,8 @@ public class Ball : MonoBehaviour
 
         if(!collisionThisFrame)
         {
-            vel.x *= drag_;
-            vel.y *= drag_;
+            vel.x *= stepDrag;
+            vel.y *= stepDrag;
             vel.x += (force.x * game.deltaTime);
             vel.y += (force.y * game.deltaTime);
         }

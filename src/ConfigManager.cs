@@ -96,18 +96,18 @@ public class ConfigManager : MonoBehaviour
         set { m_LastLevelPage = value; }
     }
 
-    private SkinInfo m_LeftKittens;
+    private SkinInfo m_LeftTeamSkin;
     public SkinInfo LeftTeamSkin
     {
-        get { return m_LeftKittens; }
-        set { m_LeftKittens = value; }
+        get { return m_LeftTeamSkin; }
+        set { m_LeftTeamSkin = value; }
     }
 
-    private SkinInfo m_RightKittens;
+    private SkinInfo m_RightTeamSkin;
     public SkinInfo RightTeamSkin
     {
-        get { return m_RightKittens; }
-        set { m_RightKittens = value; }
+        get { return m_RightTeamSkin; }
+        set { m_RightTeamSkin = value; }
     }
 
     private string m_field;

@@ -121,8 +121,8 @@ public class Debriefing : AbstractScreen
     public override void OnEnter()
     {
         inTransition = false;
-		Image l = Lights.GetComponent<Image>();
-        l.SetAlpha(0.0f);
+		Image lightsImage = Lights.GetComponent<Image>();
+        lightsImage.SetAlpha(0.0f);
 
         // Positions are reset to those captured in Awake because EndTransition leaves them off
         // screen; without this a second visit would start from the wrong place.
@@ -146,7 +146,7 @@ public class Debriefing : AbstractScreen
         // Buttons and lights wait for the rocket's 0.5 s entry before moving.
         buttons.DOAnchorPos(buttonsFinalPos, 0.75f).SetEase(Ease.OutCirc).SetDelay(rocketTime);
 
-        l.DOFade(1.0f, 0.25f).SetDelay(rocketTime);
+        lightsImage.DOFade(1.0f, 0.25f).SetDelay(rocketTime);
 
     }
 
@@ -157,8 +157,8 @@ public class Debriefing : AbstractScreen
 	private void EndTransition(UnityEngine.Events.UnityAction callback)
 	{
         inTransition = true;
-        Image l = Lights.GetComponent<Image>();
-        l.SetAlpha(1.0f);
+        Image lightsImage = Lights.GetComponent<Image>();
+        lightsImage.SetAlpha(1.0f);
 
         // Exit moves the rocket one canvas width left, mirroring the entry.
         Vector2 rocketFinalPos =
@@ -172,7 +172,7 @@ public class Debriefing : AbstractScreen
             foreach (Animator a in m_turbines)
                 a.SetBool("IsOn", true);
 
-        l.DOFade(0.0f, 0.25f);
+        lightsImage.DOFade(0.0f, 0.25f);
         // The rocket leaves only after the 0.75 s button slide; the callback runs before Pop, so
         // game-state changes happen while this screen is still on the stack.
         rocket.DOAnchorPos(rocketFinalPos, 0.5f).SetEase(Ease.InCirc).SetDelay(time).OnComplete(() => {
@@ -208,17 +208,17 @@ public class Debriefing : AbstractScreen
     /// Result codes: 0 no reward, 1 reward, -1 no video. On 0 or -1 the pending navigation is not
     /// resumed, so the player stays on this screen.
     /// </summary>
-    private void x2RewardVideo(int rewardQty)
+    private void x2RewardVideo(int resultCode)
     {
         //0 no reward
         //1 reward available
         //-1 no video
 
-        if (rewardQty == 0)
+        if (resultCode == 0)
         {
             return;
         }
-        else if (rewardQty == -1)
+        else if (resultCode == -1)
         {
             var popUp = ScreenManager.Push<GenericPopUp>() as GenericPopUp;
             popUp.SetPopUp(null, "[NoVideoAvailable]");

@@ -574,26 +574,26 @@ public class Game : MonoBehaviour {
     }
 
     public void SetField() {
-        string scenery = "";
+        string sceneryName = "";
         if (!string.IsNullOrEmpty(ConfigManager.Instance.Field)) {
-            scenery = ConfigManager.Instance.Field;
+            sceneryName = ConfigManager.Instance.Field;
         } else {
             if (string.IsNullOrEmpty(sceneryOverride)) {
-                scenery = FIELDS[UnityEngine.Random.Range(0, FIELDS.Length)];
+                sceneryName = FIELDS[UnityEngine.Random.Range(0, FIELDS.Length)];
             } else {
-                scenery = sceneryOverride;
+                sceneryName = sceneryOverride;
             }
         }
-        RefreshScenery(scenery);
+        RefreshScenery(sceneryName);
     }
     void RefreshScenery(string sceneryName) {
         GameObject prefabScenery = (GameObject)UnityEngine.Resources.Load("Prefabs/Sceneries/" + sceneryName);
         if (prefabScenery == null) {
             return;
         }
-        GameObject scenery = GameObject.Find("Scenery");
-        if ((bool)scenery) {
-            Destroy(scenery);
+        GameObject oldScenery = GameObject.Find("Scenery");
+        if ((bool)oldScenery) {
+            Destroy(oldScenery);
         }
 
         prefabScenery = Instantiate(prefabScenery);
@@ -666,9 +666,9 @@ public class Game : MonoBehaviour {
 
     public void BackToMainMenu() {
         if (ConfigManager.Instance.UsingNetworking) {
-            MyNetworkManager netw = FindObjectOfType<MyNetworkManager>();
-            netw.LeaveMatch();
-            Destroy(netw.gameObject);
+            MyNetworkManager networkManager = FindObjectOfType<MyNetworkManager>();
+            networkManager.LeaveMatch();
+            Destroy(networkManager.gameObject);
             NetworkManager.Shutdown();
         }
         SceneLoader.Load("MainMenu");
@@ -956,11 +956,11 @@ public class Game : MonoBehaviour {
             }
         }
     }
-    public bool IsLegalMove(Kitten j, Vector3 pos) {
-        if (j.isOverlappingSomething) {
+    public bool IsLegalMove(Kitten kitten, Vector3 pos) {
+        if (kitten.isOverlappingSomething) {
             return false;
         }
-        if ((j.team == TeamSide.Left ? 1 : -1) * pos.z < 0) {
+        if ((kitten.team == TeamSide.Left ? 1 : -1) * pos.z < 0) {
             return false;
         }
 
@@ -1097,8 +1097,8 @@ public class Game : MonoBehaviour {
             } else if (Input.mouseScrollDelta.y != 0) {
                 Cam.Zoom(Input.mouseScrollDelta.y * 10);
             } else if (Input.GetMouseButton(1) && previousMousePosition != Input.mousePosition) {
-                Vector3 FreeCamera = (Input.mousePosition - previousMousePosition);
-                Cam.Pan(-FreeCamera / 50f);
+                Vector3 mouseDelta = (Input.mousePosition - previousMousePosition);
+                Cam.Pan(-mouseDelta / 50f);
             }
             previousMousePosition = Input.mousePosition;
         }
@@ -1443,10 +1443,10 @@ public class Game : MonoBehaviour {
             if ((currentGameMode == GameMode.SinglePlayer && lastScoreTeam == TeamSide.Right)
                 || (currentGameMode == GameMode.Multiplayer && currentMultiplayerMode == MultiplayerGameMode.HotSeat))
             {
-                HowToPlay HP = ScreenManager.Push<HowToPlay>();
-                HP.SetRule(HowToPlay.Rule.LOCK);
+                HowToPlay howToPlay = ScreenManager.Push<HowToPlay>();
+                howToPlay.SetRule(HowToPlay.Rule.LOCK);
                 IsPaused = true;
-                HP.m_OnTransitionEnd += OnHowToPlayClosed;
+                howToPlay.m_OnTransitionEnd += OnHowToPlayClosed;
             }
         }
         BoardsController.ShowFront(BoardsController.BoardType.NONE);

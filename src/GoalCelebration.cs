@@ -47,11 +47,11 @@ public class GoalCelebration : AbstractScreen
 
     public override void OnEnter()
     {
-        foreach (Transform it in lights)
+        foreach (Transform lightTransform in lights)
         {
-            Image l = it.GetComponent<Image>();
-            l.SetAlpha(0.0f);
-            l.DOFade(1.0f, 0.25f);
+            Image lightImage = lightTransform.GetComponent<Image>();
+            lightImage.SetAlpha(0.0f);
+            lightImage.DOFade(1.0f, 0.25f);
         }
     }
 

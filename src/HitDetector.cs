@@ -8,9 +8,9 @@ public class HitDetector : MonoBehaviour {
     {
         // The ball's 2D velocity is mapped onto the XZ plane (y becomes z), the same way Kitten
         // maps pos.
-        Vector3 colliderToCenter = (other.transform.position - this.transform.position).normalized;
+        Vector3 centerToCollider = (other.transform.position - this.transform.position).normalized;
         Vector3 ballDirection = new Vector3((float)ball.Velocity.x, 0, (float)ball.Velocity.y);
-        float angle = Vector3.Angle(colliderToCenter, sign * ballDirection);
+        float angle = Vector3.Angle(centerToCollider, sign * ballDirection);
 
         // On exit the direction is reversed. A wide angle at exit spawns no effect, so each
         // glancing pass shows only one.
@@ -27,12 +27,12 @@ public class HitDetector : MonoBehaviour {
         float radioKitten = ((SphereCollider)other).radius;
 
         GameObject go = (GameObject)GameObject.Instantiate(colisionFuerte ? HitAnimation : SideAnimation,
-            other.transform.position - colliderToCenter * radioKitten,
+            other.transform.position - centerToCollider * radioKitten,
             Quaternion.identity);
 
         // The sign of the cross product tells which side the ball passed on; a negative value
         // mirrors the effect.
-        float signo = Vector3.Cross(ballDirection, colliderToCenter).y;
+        float signo = Vector3.Cross(ballDirection, centerToCollider).y;
 
         go.transform.LookAt(other.transform, Vector3.up);
 

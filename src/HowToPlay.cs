@@ -25,7 +25,7 @@ public class HowToPlay : AbstractScreen
     private int m_MoveHash;
     private int m_RotateHash;
     private int m_StartHash;
-    private int m_UnlockSkins;
+    private int m_UnlockSkinsHash;
     private int m_LockHash;
    
     private Rule m_CurrentRule = Rule.MOVE;
@@ -69,7 +69,7 @@ public class HowToPlay : AbstractScreen
         m_MoveHash = Animator.StringToHash("Move");
         m_RotateHash = Animator.StringToHash("Rotate");
         m_StartHash = Animator.StringToHash("Start");
-        m_UnlockSkins = Animator.StringToHash("UnlockSkins");
+        m_UnlockSkinsHash = Animator.StringToHash("UnlockSkins");
         m_LockHash = Animator.StringToHash("Lock");
 
         // The layout position of Next is captured once because it is moved to y 0 on exit and must
@@ -149,7 +149,7 @@ public class HowToPlay : AbstractScreen
                 trigger = m_StartHash;
                 break;
             case Rule.UNLOCK_SKINS:
-                trigger = m_UnlockSkins;
+                trigger = m_UnlockSkinsHash;
                 break;
             case Rule.LOCK:
                 trigger = m_LockHash;

@@ -25,7 +25,7 @@ public class KittenSelected : MonoBehaviour
     [SerializeField]
     private GameObject gemIcon;
 
-    private LocalizedText matchesText;
+    private LocalizedText lockText;
     private Sprite platformOff;
     private SkinInfo skinInfo;
     private UserProfile profile;
@@ -47,7 +47,7 @@ public class KittenSelected : MonoBehaviour
     {
         // Awake needs lockInfo's child LocalizedText even while lockInfo is inactive. Start only
         // hides it.
-        matchesText = lockInfo.GetComponentInChildren<LocalizedText>();
+        lockText = lockInfo.GetComponentInChildren<LocalizedText>();
         platformOff = platform.sprite;
     }
 
@@ -64,14 +64,14 @@ public class KittenSelected : MonoBehaviour
         image.CurrentSkin = info.Name;
         lockInfo.gameObject.SetActive(isSkinLocked);
         image.SetMaterial(isSkinLocked ? uiGrayscaleMaterial : null);
-        matchesText.ChangeKey(info.UnlockMode == UnlockMode.Facebook ? "[ShareOnFacebook]" : "[Buy]");
+        lockText.ChangeKey(info.UnlockMode == UnlockMode.Facebook ? "[ShareOnFacebook]" : "[Buy]");
         gemIcon.SetActive(info.UnlockMode != UnlockMode.Facebook);
         // The lock message only takes clicks when the skin is locked and needs matches.
         lockInfo.raycastTarget = isSkinLocked && info.MatchesNeeded > 0;
         // When GemsNeeded is 0, the previous skin's value stays in the text's arguments.
         if (info.GemsNeeded > 0)
         {
-            matchesText.ChangeValues(new object[] { info.GemsNeeded });
+            lockText.ChangeValues(new object[] { info.GemsNeeded });
         }
     }
 
@@ -89,7 +89,7 @@ public class KittenSelected : MonoBehaviour
     public void OnLockMessageClicked()
     {
         // Facebook-unlocked skins are not routed to the lock handler here.
-        if (matchesText.localizedKey != "[ShareOnFacebook]")
+        if (lockText.localizedKey != "[ShareOnFacebook]")
         {
             settings.OnLockClicked(CurrentSkin.Name);
         }

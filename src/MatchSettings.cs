@@ -588,9 +588,9 @@ public class MatchSettings : AbstractScreen
 
     public void OnLockClicked(string skinName)
     {
-        Dictionary<string, string> settings = new Dictionary<string, string>();
-        settings.Add("SkinName", skinName);
-        AnalyticsManager.Instance.LogCustomEvent("Skin", "BuyIntent", settings);
+        Dictionary<string, string> parameters = new Dictionary<string, string>();
+        parameters.Add("SkinName", skinName);
+        AnalyticsManager.Instance.LogCustomEvent("Skin", "BuyIntent", parameters);
 
         GenericPopUp gPopUp = ScreenManager.Push<GenericPopUp>();
 
@@ -625,13 +625,13 @@ public class MatchSettings : AbstractScreen
             }
 
             // Muestra popup de éxito
-            GenericPopUp gPopUp2 = ScreenManager.Push<GenericPopUp>();
-            gPopUp2.SetPopUp(null, "[PurchaseSuccess]");
+            GenericPopUp gPopUp = ScreenManager.Push<GenericPopUp>();
+            gPopUp.SetPopUp(null, "[PurchaseSuccess]");
         }
         else
         {
-            GenericPopUp gPopUp2 = ScreenManager.Push<GenericPopUp>();
-            gPopUp2.SetPopUp(GoShop, null, "[NotEnoughGems]");
+            GenericPopUp gPopUp = ScreenManager.Push<GenericPopUp>();
+            gPopUp.SetPopUp(GoShop, null, "[NotEnoughGems]");
         }
     }
 
@@ -701,15 +701,15 @@ public class MatchSettings : AbstractScreen
         SetSelected(null);
 
         // Posiciones de in y out
-        Vector2 powerPosition = Vector2.zero;
-        Vector2 regularPosition = Vector2.zero;
+        Vector2 normalGridTarget = Vector2.zero;
+        Vector2 powerGridTarget = Vector2.zero;
 
         if(currentScrollRect == normalKittensScrollRect)
         {
             // The hidden grid is parked at the mirrored x of its start position, off the opposite
             // side.
-            powerPosition = new Vector2(-powerScrollRectStartPosition.x, powerScrollRectStartPosition.y);
-            regularPosition = normalScrollRectStartPosition;
+            normalGridTarget = new Vector2(-powerScrollRectStartPosition.x, powerScrollRectStartPosition.y);
+            powerGridTarget = normalScrollRectStartPosition;
 
             // Reorganizamos los toggles para que se mantengan encima
             powerTab.SetAsLastSibling();
@@ -723,8 +723,8 @@ public class MatchSettings : AbstractScreen
         }
         else
         {
-            powerPosition = normalScrollRectStartPosition;
-            regularPosition = powerScrollRectStartPosition;
+            normalGridTarget = normalScrollRectStartPosition;
+            powerGridTarget = powerScrollRectStartPosition;
 
             normalTab.SetAsLastSibling();
             normalTab.DOAnchorPos(new Vector2(normalTab.anchoredPosition.x, 0.0f), 0.25f);
@@ -746,8 +746,8 @@ public class MatchSettings : AbstractScreen
         if (smooth)
         {
             // Animación de la transición entre los scrollrects
-            normalScrollRectRT.DOAnchorPos(powerPosition, 0.5f);
-            powerScrollRectRT.DOAnchorPos(regularPosition, 0.5f).OnComplete(
+            normalScrollRectRT.DOAnchorPos(normalGridTarget, 0.5f);
+            powerScrollRectRT.DOAnchorPos(powerGridTarget, 0.5f).OnComplete(
                 () =>
                 {
                     OnTabShown();
@@ -755,8 +755,8 @@ public class MatchSettings : AbstractScreen
         }
         else
         {
-            normalScrollRectRT.anchoredPosition = powerPosition;
-            powerScrollRectRT.anchoredPosition = regularPosition;
+            normalScrollRectRT.anchoredPosition = normalGridTarget;
+            powerScrollRectRT.anchoredPosition = powerGridTarget;
             OnTabShown();
         }
     }

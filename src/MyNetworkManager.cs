@@ -87,17 +87,17 @@ public class MyNetworkManager : NetworkManager
 	{
 		// Forwards to the base handler so NetworkManager keeps its own match-list state.
 		OnMatchList(success, extendedInfo, matches);
-		bool flag = false;
+		bool joinedMatch = false;
 		foreach (MatchInfoSnapshot current in matches)
 		{
 			if (current.currentSize < current.maxSize)
 			{
-				flag = true;
+				joinedMatch = true;
 				matchMaker.JoinMatch(current.networkId, string.Empty, string.Empty, string.Empty, 0, 0, MyOnMatchJoined);
 				break;
 			}
 		}
-		if (!flag)
+		if (!joinedMatch)
 		{
 			// Creates a match for two players, named after the local OS user.
 			matchMaker.CreateMatch(Environment.UserName, 2u, true, string.Empty, string.Empty, string.Empty, 0, 0, MyOnMatchCreated);
@@ -165,12 +165,12 @@ public class MyNetworkManager : NetworkManager
 		playersCount++;
 		if (playersCount == 2)
 		{
-			// The int overload excludes the upper bound, so the first side is 0 or 1.
-			int num = UnityEngine.Random.Range(0, 2);
+			// The int overload excludes the upper bound, so the field index is 0 or 1.
+			int fieldToUse = UnityEngine.Random.Range(0, 2);
 			// Stops the LAN broadcast once both seats are filled, so no further client discovers
 			// this host.
 			discovery.StopBroadcast();
-			gameManagerNet.StartMatch(num, gameManagerNet.gameManager.LeftPlayer.SelectedSkinName, gameManagerNet.gameManager.RightPlayer.SelectedSkinName);
+			gameManagerNet.StartMatch(fieldToUse, gameManagerNet.gameManager.LeftPlayer.SelectedSkinName, gameManagerNet.gameManager.RightPlayer.SelectedSkinName);
 		}
 	}
 

@@ -55,15 +55,15 @@ public class RocketGeneral : MonoBehaviour
     {
         // Each axis is flipped at random, so the start is one of four mirrored corners of the
         // reference point.
-        bool mirrorX = Random.value < 0.5;
-        bool mirrorY = Random.value < 0.5;
+        bool keepX = Random.value < 0.5;
+        bool keepY = Random.value < 0.5;
         
         if(horizontal)
-            rect.rotation = Quaternion.Euler(0,0, 90 * ((mirrorX)? -1 : 1));
+            rect.rotation = Quaternion.Euler(0,0, 90 * ((keepX)? -1 : 1));
         else
-            rect.rotation = Quaternion.Euler(0,0, (mirrorY)? 0 : 180);
+            rect.rotation = Quaternion.Euler(0,0, (keepY)? 0 : 180);
 
-        startPosition = new Vector2(startReference.x * ((mirrorX)? 1 : -1), startReference.y * ((mirrorY)? 1 : -1));
+        startPosition = new Vector2(startReference.x * ((keepX)? 1 : -1), startReference.y * ((keepY)? 1 : -1));
         // A horizontal rocket crosses to the opposite x, a vertical one to the opposite y; from
         // (100, 50) going horizontal it ends at (-100, 50).
         endPosition = new Vector2(startPosition.x * ((horizontal)? -1 : 1), 

@@ -269,11 +269,11 @@ public class VoronoiDiagram : MonoBehaviour
     {
         // Throws if siteCoord isn't a site of the current diagram, unlike DrawVoronoiRegion which
         // checks first.
-        List<Edge> edges = voronoi.SitesIndexedByLocation[siteCoord].Edges;
+        List<Edge> siteEdges = voronoi.SitesIndexedByLocation[siteCoord].Edges;
         // The stuck colour overrides team colour while ilegalFence is set.
         currentFenceColor = ilegalFence ? fenceColorIlegal : (side == TeamSide.Left ? fenceColorLeft : fenceColorRight);
 
-        foreach (Edge edge in edges)
+        foreach (Edge edge in siteEdges)
         {
             if (edge.ClippedEnds == null) continue;
 
@@ -285,7 +285,7 @@ public class VoronoiDiagram : MonoBehaviour
 
     #endregion
 
-    // Creating a polygon from the edges determined by VoronoiDiagramGenerator
+    // Creating a polygon from the edges determined by csDelaunay's Voronoi
     #region Public Methods
 
     public void DrawVoronoiRegion(Vector2f siteCoord, TeamSide side)
