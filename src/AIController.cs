@@ -367,8 +367,7 @@ public class AIController : MonoBehaviour
         for (int i = 0; i < 30 && ballPositions.Count > 0; i++)
         {
             Kitten kitten = null;
-            int pos = Random.Range(0, ballPositions.Count);
-            Vector3 targetPos = ballPositions[pos];
+            Vector3 targetPos = ballPositions[Random.Range(0, ballPositions.Count)];
 
             //Obtener el gato mas cercano al punto deseado
             float minDist = float.PositiveInfinity;
@@ -462,8 +461,7 @@ public class AIController : MonoBehaviour
         {
             for (int i = 0; i < 30; i++)
             {
-                int pos = Random.Range(0, ballPositions.Count);
-                Vector3 targetPos = ballPositions[pos];
+                Vector3 targetPos = ballPositions[Random.Range(0, ballPositions.Count)];
 
                 //if touches other kitten
                 if (TouchesOtherKitten(targetPos, farestKitten))
@@ -530,8 +528,7 @@ public class AIController : MonoBehaviour
         {
             for (int i = 0; i < 30; i++)
             {
-                int pos = Random.Range(0, ballPositions.Count);
-                Vector3 targetPos = ballPositions[pos];
+                Vector3 targetPos = ballPositions[Random.Range(0, ballPositions.Count)];
 
                 //if touches other kitten
                 if (TouchesOtherKitten(targetPos, ball.lastTouchedAIKitten))

@@ -4,7 +4,7 @@ using UnityEngine;
 /// Comprueba si hay conexión a internet antes de usar la tienda.
 /// </summary>
 public class ConnectionHandler : SingletonHandler<ConnectionHandler> {
-    public static ConnectionHandler Instance { get { return _Instance as ConnectionHandler; } }
+    public static ConnectionHandler Instance { get { return _Instance; } }
 
     /// <summary>
     /// Responde con true si el dispositivo tiene alguna red disponible.

@@ -25,8 +25,7 @@ public class CreditsRocket : MonoBehaviour
         elapsedTime += Time.deltaTime;
         if (elapsedTime > delay)
         {
-            var vector = new Vector2(0, Speed * Time.deltaTime);
-            rect.anchoredPosition += vector;
+            rect.anchoredPosition += new Vector2(0, Speed * Time.deltaTime);
             // A pass ends at the mirror of the start height, e.g. start y -500 ends at 500; this
             // assumes the start y is negative.
             if (rect.anchoredPosition.y >= -startPosition.y)

@@ -73,7 +73,7 @@ public class Debriefing : AbstractScreen
         buttonsStartPosition = buttons.anchoredPosition;
         // Taken from the parent CanvasScaler so slide offsets are in reference-resolution units
         // and move the rocket fully off screen on any device.
-        canvasRes = (transform.parent.GetComponent<CanvasScaler>()).referenceResolution;
+        canvasRes = transform.parent.GetComponent<CanvasScaler>().referenceResolution;
         // Subscribed here and removed in OnDestroy so a destroyed screen is never called back
         // after a share.
         SocialUtils.Instance.m_OnShareSucceed += OnSharedSucceed;
@@ -187,7 +187,7 @@ public class Debriefing : AbstractScreen
         // navigation.
         _currentCallback = callback;
         DebugUtils.Log("----Trying to show win pop up x2 gems");
-        GenericPopUp popUp = ScreenManager.Push<GenericPopUp>() as GenericPopUp;
+        GenericPopUp popUp = ScreenManager.Push<GenericPopUp>();
         // Yes plays the video; No goes straight to the pending navigation.
         popUp.SetPopUp(PopUpYesCallback, _currentCallback, "[Gemsx2Video]", new object[] { gemsWon });
     }
@@ -200,7 +200,7 @@ public class Debriefing : AbstractScreen
 
     private void RewardVideoFail()
     {
-        var popUp = ScreenManager.Push<GenericPopUp>() as GenericPopUp;
+        var popUp = ScreenManager.Push<GenericPopUp>();
         popUp.SetPopUp(null, "[NoVideoAvailable]");
     }
 
@@ -220,7 +220,7 @@ public class Debriefing : AbstractScreen
         }
         else if (resultCode == -1)
         {
-            var popUp = ScreenManager.Push<GenericPopUp>() as GenericPopUp;
+            var popUp = ScreenManager.Push<GenericPopUp>();
             popUp.SetPopUp(null, "[NoVideoAvailable]");
             return;
         }
@@ -230,7 +230,7 @@ public class Debriefing : AbstractScreen
         // becomes double.
         UserProfile.Instance.IncrementGemsWon(gemsWon);
         SetGemsInfo("+ " + 2 * gemsWon + " = " + UserProfile.Instance.GetGemsWon());
-        GenericPopUp duplicatedgemsPopUp = ScreenManager.Push<GenericPopUp>() as GenericPopUp;
+        GenericPopUp duplicatedgemsPopUp = ScreenManager.Push<GenericPopUp>();
         // Closing this popup continues the navigation chosen before the offer.
         duplicatedgemsPopUp.SetPopUp(_currentCallback, "[GemsDuplicated]", new object[] { gemsWon });
     }

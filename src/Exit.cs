@@ -20,7 +20,7 @@ public class Exit : AbstractScreen
     protected override void Awake()
     {
         base.Awake();
-        canvasRes = (transform.parent.GetComponent<CanvasScaler>()).referenceResolution;
+        canvasRes = transform.parent.GetComponent<CanvasScaler>().referenceResolution;
         contentStartPosition = m_Content.anchoredPosition;
     }
 

@@ -592,13 +592,13 @@ public class Game : MonoBehaviour {
             return;
         }
         GameObject oldScenery = GameObject.Find("Scenery");
-        if ((bool)oldScenery) {
+        if (oldScenery) {
             Destroy(oldScenery);
         }
 
         prefabScenery = Instantiate(prefabScenery);
         prefabScenery.name = "Scenery";
-        if ((bool)prefabScenery.GetComponentInChildren<Light>()) {
+        if (prefabScenery.GetComponentInChildren<Light>()) {
             defaultLight.gameObject.SetActive(false);
         } else {
             defaultLight.gameObject.SetActive(true);
@@ -926,7 +926,7 @@ public class Game : MonoBehaviour {
 
             if (!isFirstMove) {
                 Kitten[] teamKittens = LastMovedKitten.team == TeamSide.Left ? teamLeftKittens : teamRightKittens;
-                ShowTeamDisabledExceptGivenCat(LastMovedKitten, teamKittens, LastMovedKitten);
+                ShowTeamDisabledExceptGivenCat(LastMovedKitten, teamKittens, true);
             }
 
 
@@ -1118,9 +1118,8 @@ public class Game : MonoBehaviour {
         if (isPlayingSimulation || isPredictingGoal) {
             gameTime += deltaTime;
             if (!isPredictingGoal) {
-                float gameTimeFloat = (float)gameTime;
                 if (hud != null) {
-                    hud.SetTime(gameTimeFloat);
+                    hud.SetTime((float)gameTime);
                 }
             }
             //atraccion

@@ -26,7 +26,7 @@ public class HitDetector : MonoBehaviour {
         // Assumes every collider tagged "Kitten" is a SphereCollider, or this cast throws.
         float radioKitten = ((SphereCollider)other).radius;
 
-        GameObject go = (GameObject)GameObject.Instantiate(colisionFuerte ? HitAnimation : SideAnimation,
+        GameObject go = GameObject.Instantiate(colisionFuerte ? HitAnimation : SideAnimation,
             other.transform.position - centerToCollider * radioKitten,
             Quaternion.identity);
 

@@ -17,7 +17,7 @@ public class IAPHandler : SingletonHandler<IAPHandler>, IStoreListener
     public static string fullVersion_NoConsumable = "com.telbera.cosmickittens.inapp.noads";
     #endregion
 
-    public static IAPHandler Instance { get { return _Instance as IAPHandler; } }
+    public static IAPHandler Instance { get { return _Instance; } }
     
     // Unity IAP objects 
     private static IStoreController m_StoreController;

@@ -113,8 +113,7 @@ public class InGameHUD : MonoBehaviour
     public void SetTime(float t)
     {
         // Two decimals, so 12.345 shows as "12.35". There are no minutes, so 75 shows as "75.00".
-        var seconds = t.ToString("F2");
-        multiplayerTime.text = seconds;
+        multiplayerTime.text = t.ToString("F2");
     }
 
     private void PunchDisc(RectTransform disc)

@@ -40,7 +40,7 @@ public class KittenPreview : MonoBehaviour
         StartCoroutine(RandomAnimationsCoroutine());
         // Rotates around this object's up axis by the serialized angle, turning the model to face
         // the camera.
-        kitten.transform.RotateAround(transform.position, transform.up, angle);
+        kitten.RotateAround(transform.position, transform.up, angle);
     }
 
     /// <summary>

@@ -40,9 +40,8 @@ public class LoadingScreen : AbstractScreen, ILoadingScreen
     {
         if (m_UseSplash)
         {
-            float timer = 0;
             // Splash stays for 2 s, fades out over 1.5 s, then loads the main menu.
-            StartCoroutine(FadeRoutine(m_SplashCanvasGroup, false, 1.5f, true, timer));
+            StartCoroutine(FadeRoutine(m_SplashCanvasGroup, false, 1.5f, true));
         }
         else
         {

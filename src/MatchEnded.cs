@@ -47,8 +47,8 @@ public class MatchEnded : AbstractScreen {
 		lights.DOFade(1, 0.25f).SetDelay(enlargingTime);
 
 		// Explode starts.
-		foreach (var star in stars) {
-			var starRect = (star as Transform).GetComponent<RectTransform>();
+		foreach (Transform star in stars) {
+			var starRect = star.GetComponent<RectTransform>();
 
 			Vector2 targetPos = Vector2.zero;
 			// A zero vector cannot be normalized into a direction, so sampling repeats until it is
@@ -68,8 +68,8 @@ public class MatchEnded : AbstractScreen {
 	}
 
 	public override void OnExit() {
-		foreach (var star in stars) {
-			var starRect = (star as Transform).GetComponent<RectTransform>();
+		foreach (Transform star in stars) {
+			var starRect = star.GetComponent<RectTransform>();
 			// A star still flying would overwrite the reset below.
 			starRect.DOKill();
 			starRect.anchoredPosition = Vector3.zero;

@@ -244,8 +244,8 @@ public class MatchSettings : AbstractScreen
         leftRT.anchoredPosition = new Vector2(leftRT.anchoredPosition.x, -900);
         rightRT.anchoredPosition = new Vector2(rightRT.anchoredPosition.x, -900);
 
-        Tweener tween = leftRT.DOAnchorPos(left, 1.5f).SetEase(Ease.OutCubic);
-        tween = rightRT.DOAnchorPos(right, 1.5f).SetEase(Ease.OutCubic);
+        leftRT.DOAnchorPos(left, 1.5f).SetEase(Ease.OutCubic);
+        rightRT.DOAnchorPos(right, 1.5f).SetEase(Ease.OutCubic);
 
         gemsCount.text = UserProfile.Instance.GetGemsWon().ToString();
     }
@@ -417,8 +417,8 @@ public class MatchSettings : AbstractScreen
                 }
                 break;
             case SettingsStep.PLAYER2TURN :
-                ConfigManager.Instance.TargetScore = (int) targetScore.Value;
-                ConfigManager.Instance.KittensAmount = (int) kittensAmount.Value;
+                ConfigManager.Instance.TargetScore = targetScore.Value;
+                ConfigManager.Instance.KittensAmount = kittensAmount.Value;
                 ConfigManager.Instance.LeftTeamSkin = leftKitten.CurrentSkin;
                 ConfigManager.Instance.RightTeamSkin = rightKitten.CurrentSkin;
                 GoToGame();

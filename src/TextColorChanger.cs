@@ -28,12 +28,12 @@ public class TextColorChanger : MonoBehaviour {
         m_EventsToListen[0] = new EventTrigger.Entry();
         m_EventsToListen[0].eventID = EventTriggerType.Select;
         //Add a listener to the callback, the parses an event and have a function called from it
-        m_EventsToListen[0].callback.AddListener((data) => OnSelect((BaseEventData)data));
+        m_EventsToListen[0].callback.AddListener((data) => OnSelect(data));
 
         m_EventsToListen[1] = new EventTrigger.Entry();
         m_EventsToListen[1].eventID = EventTriggerType.Deselect;
         //Add another listener to a callback when the event is called
-        m_EventsToListen[1].callback.AddListener((data) => OnDeselect((BaseEventData)data));
+        m_EventsToListen[1].callback.AddListener((data) => OnDeselect(data));
 
         //Add our callbacks 
         foreach (EventTrigger.Entry entry in m_EventsToListen)

@@ -198,7 +198,7 @@ public class VoronoiDiagram : MonoBehaviour
 
         for (int i = 0; i < poolSize; i++)
         {
-            GameObject fence = (GameObject)Instantiate(fencePrefab, Vector3.zero, Quaternion.identity);
+            GameObject fence = Instantiate(fencePrefab, Vector3.zero, Quaternion.identity);
             fence.transform.parent = fenceSet.transform;
             fence.SetActive(false);
 
@@ -218,7 +218,7 @@ public class VoronoiDiagram : MonoBehaviour
         }
 
         // grow the pool if none available
-        GameObject fenceNew = (GameObject)Instantiate(fencePrefab, Vector3.zero, Quaternion.identity);
+        GameObject fenceNew = Instantiate(fencePrefab, Vector3.zero, Quaternion.identity);
         fenceNew.transform.parent = fenceSet.transform;
         fenceNew.SetActive(false);
 

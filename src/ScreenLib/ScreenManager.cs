@@ -154,8 +154,7 @@ namespace ScreenLib
         {
             if (Instance.m_ActiveScreens.Count > 0)
             {
-                IScreen screen = Instance.m_ActiveScreens.Peek();
-                return screen;
+                return Instance.m_ActiveScreens.Peek();
             }
 
             return null;
