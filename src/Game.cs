@@ -1012,7 +1012,7 @@ public class Game : MonoBehaviour {
                     LastMovedKitten.GetComponentInChildren<Selection>().Invalidate();
                     invalid = true;
                 }
-                bool isInGameField = System.Math.Abs(newPos.z) < 25 && System.Math.Abs(newPos.x) < 15;
+                bool isInGameField = System.Math.Abs(newPos.z) < VoronoiDiagram.MAX_ABS_Z && System.Math.Abs(newPos.x) < VoronoiDiagram.MAX_ABS_X;
                 if (isInGameField) {
                     voronoi.Redraw();
                     voronoi.IlegalFence(invalid);

@@ -88,7 +88,7 @@ public class KittenPreview : MonoBehaviour
     public void SetFace(Kitten.KittenFace index)
     {
         // Keeps the shader's face index within 0 to 2.
-        var value = Mathf.Clamp((int)index, 0, 2);
+        var value = Mathf.Clamp((int)index, 0, (int)Kitten.KittenFace.COUNT - 1);
         if (rend)
         {
             // Renderer.material makes a per-renderer material instance, so previews do not share
